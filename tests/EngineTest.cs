@@ -1,0 +1,40 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The engine's state is static: tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Base of the tests: a fresh engine and its own persistentDataPath for each test.
+/// </summary>
+public abstract class EngineTest : IDisposable
+{
+    protected readonly string dataPath;
+
+    protected EngineTest()
+    {
+        Engine.Reset();
+        dataPath = Path.Combine(Path.GetTempPath(), "bunny-tests-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dataPath);
+        Engine.persistentDataPath = dataPath;
+    }
+
+    public void Dispose()
+    {
+        Engine.Reset();
+        Engine.persistentDataPath = null;
+        Directory.Delete(dataPath, true);
+    }
+
+    /// <summary>Adds a component to an inactive object and sets its fields, as a scene file does;
+    /// the caller activates the object.</summary>
+    protected static T Make<T>(GameObject go, params object[] fields) where T : Component
+    {
+        T component = go.AddComponent<T>();
+        for (int i = 0; i < fields.Length; i += 2)
+            Engine.SetField(component, (string)fields[i], fields[i + 1]);
+        return component;
+    }
+}
