@@ -538,6 +538,9 @@ namespace UnityEngine
             Time.frameCount = 0;
             Time.timeScale = 1f;
             PointerOverUI = false;
+            Application.ResetRecorded();
+            Handheld.ResetRecorded();
+            Screen.ResetRecorded();
         }
 
         /// <summary>Marks a GameObject (and its children) as a prefab asset: no life cycle.</summary>

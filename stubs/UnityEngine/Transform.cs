@@ -5,6 +5,12 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
+    public enum Space
+    {
+        World,
+        Self
+    }
+
     public partial class Transform : Component, IEnumerable
     {
         private readonly List<Transform> children = new List<Transform>();

@@ -1,0 +1,168 @@
+// Stands in for the engine's UI (UnityEngine.UI: Graphic, Image, RawImage, Button, ScrollRect,
+// GraphicRaycaster; UnityEngine: Canvas, CanvasGroup, GUILayout; UnityEngine.EventSystems.EventSystem;
+// UnityEngine.Events: UnityEvent, UnityAction). Nothing is drawn; values are held, events call their listeners.
+using System;
+using System.Collections.Generic;
+using UnityEngine.Events;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    /// <summary>
+    /// Listeners added at run time; like the engine's, they are not copied with the object.
+    /// </summary>
+    [Serializable]
+    public class UnityEvent
+    {
+        [NonSerialized] List<UnityAction> listeners;
+
+        List<UnityAction> Listeners
+        {
+            get { return listeners ?? (listeners = new List<UnityAction>()); }
+        }
+
+        public void AddListener(UnityAction call)
+        {
+            Listeners.Add(call);
+        }
+
+        public void RemoveListener(UnityAction call)
+        {
+            Listeners.Remove(call);
+        }
+
+        public void RemoveAllListeners()
+        {
+            Listeners.Clear();
+        }
+
+        public void Invoke()
+        {
+            foreach (UnityAction call in Listeners.ToArray())
+            {
+                call();
+            }
+        }
+    }
+
+    [Serializable]
+    public class UnityEvent<T0>
+    {
+        [NonSerialized] List<UnityAction<T0>> listeners;
+
+        List<UnityAction<T0>> Listeners
+        {
+            get { return listeners ?? (listeners = new List<UnityAction<T0>>()); }
+        }
+
+        public void AddListener(UnityAction<T0> call)
+        {
+            Listeners.Add(call);
+        }
+
+        public void RemoveListener(UnityAction<T0> call)
+        {
+            Listeners.Remove(call);
+        }
+
+        public void Invoke(T0 arg0)
+        {
+            foreach (UnityAction<T0> call in Listeners.ToArray())
+            {
+                call(arg0);
+            }
+        }
+    }
+}
+
+namespace UnityEngine.EventSystems
+{
+    /// <summary>
+    /// Always there; whether the pointer is over UI is what the host set in Engine.PointerOverUI.
+    /// </summary>
+    public class EventSystem
+    {
+        static readonly EventSystem instance = new EventSystem();
+
+        public static EventSystem current
+        {
+            get { return instance; }
+        }
+
+        public bool IsPointerOverGameObject()
+        {
+            return Engine.PointerOverUI;
+        }
+    }
+}
+
+namespace UnityEngine.UI
+{
+    public class Graphic : Behaviour
+    {
+        public virtual Color color { get; set; } = Color.white;
+
+        public RectTransform rectTransform
+        {
+            get { return GetComponent<RectTransform>(); }
+        }
+    }
+
+    public class MaskableGraphic : Graphic
+    {
+    }
+
+    public class Image : MaskableGraphic
+    {
+        public Sprite sprite;
+        public float fillAmount = 1f;
+
+        /// <summary>Sprites carry no pixel size here, so the size is left as it is.</summary>
+        public void SetNativeSize()
+        {
+        }
+    }
+
+    public class RawImage : MaskableGraphic
+    {
+        public Texture texture;
+    }
+
+    public class Button : Behaviour
+    {
+        public UnityEvent onClick = new UnityEvent();
+        public bool interactable = true;
+    }
+
+    public class ScrollRect : Behaviour
+    {
+        public RectTransform content;
+    }
+
+    public class GraphicRaycaster : Behaviour
+    {
+    }
+}
+
+namespace UnityEngine
+{
+    public class Canvas : Behaviour
+    {
+        public Camera worldCamera;
+        public float planeDistance = 100f;
+    }
+
+    public class CanvasGroup : Component
+    {
+    }
+
+    public static class GUILayout
+    {
+        public static void Space(float pixels)
+        {
+        }
+    }
+}
