@@ -1,0 +1,7 @@
+public enum BunnyType
+{
+    COMMON,
+    RARE,
+    EPIC,
+    LEGENDARY
+}

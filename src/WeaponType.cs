@@ -1,0 +1,6 @@
+public enum WeaponType
+{
+    Droppable,
+    Swingable,
+    Shootable
+}
