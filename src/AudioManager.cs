@@ -357,12 +357,12 @@ public class AudioManager : Singleton<AudioManager> {
 			return;
 		}
 
-		musicAudioSource.loop = loop;
-		musicAudioSource.clip = crossfadeToMusicClip;
-		musicAudioSource.playOnAwake = true;
+		musicAudioSourceAux.loop = loop;
+		musicAudioSourceAux.clip = crossfadeToMusicClip;
+		musicAudioSourceAux.playOnAwake = true;
 
-		musicAudioSource.volume = 0;
-		musicAudioSource.Play();
+		musicAudioSourceAux.volume = 0;
+		musicAudioSourceAux.Play();
 
 		// onupdate and oncomplete name methods called by message, so renaming those methods
 		// silently breaks the fade.
@@ -376,13 +376,13 @@ public class AudioManager : Singleton<AudioManager> {
 	}
 
 	/// <summary>
-	/// val runs from 1 to 0, so the primary source rises from silence to full while the aux source
+	/// val runs from 1 to 0, so the aux source rises from silence to full while the primary source
 	/// falls to silence.
 	/// </summary>
 	void fadeMusicAudioSources(float val)
 	{
-		musicAudioSource.volume = 1 - val;
-		musicAudioSourceAux.volume = val;
+		musicAudioSource.volume = val;
+		musicAudioSourceAux.volume = 1 - val;
 	}
 
 	void swapAudioSource()

@@ -111,7 +111,7 @@ public class WeaponsController : MonoBehaviour
 	// item controlling
 	public Vector2 PutAwayItemPosition()
 	{
-		return _putAwayItemTransform.TransformPoint(_putAwayItemTransform.position);
+		return _putAwayItemTransform.position;
 	}
 
 	public bool IsPutAwayItemAvailable()

@@ -554,7 +554,11 @@ namespace UnityEngine
         {
             for (Type t = target.GetType(); t != null; t = t.BaseType)
             {
-                FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+                BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+                // A field renamed with FormerlySerializedAs still loads under its old name.
+                FieldInfo f = t.GetField(name, flags) ?? Array.Find(t.GetFields(flags), x => Array.Exists(
+                    Attribute.GetCustomAttributes(x, typeof(Serialization.FormerlySerializedAsAttribute)),
+                    a => ((Serialization.FormerlySerializedAsAttribute)a).oldName == name));
                 if (f != null)
                 {
                     f.SetValue(target, value);
