@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 // The engine's state is static: tests run one at a time.
@@ -26,6 +27,26 @@ public abstract class EngineTest : IDisposable
         Engine.Reset();
         Engine.persistentDataPath = null;
         Directory.Delete(dataPath, true);
+    }
+
+    /// <summary>Starts the game as the example does: the main scene loads and opens the saved
+    /// room (Room1 on a first start), then frames run until it is up.</summary>
+    protected static GameController StartGame()
+    {
+        GameScenes.Register();
+        SceneManager.LoadSceneAsync("Main");
+        Engine.Run(0.5f);
+        return GameScenes.Game;
+    }
+
+    /// <summary>Taps a world point as a player would: one frame down, one frame up.</summary>
+    protected static void Tap(Vector3 world)
+    {
+        Vector3 screen = Camera.main.WorldToScreenPoint(world);
+        Engine.SetMouse(true, screen);
+        Engine.Frame();
+        Engine.SetMouse(false, screen);
+        Engine.Frame();
     }
 
     /// <summary>Adds a component to an inactive object and sets its fields, as a scene file does;

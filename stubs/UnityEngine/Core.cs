@@ -609,7 +609,7 @@ namespace UnityEngine
             foreach (KeyValuePair<Object, float> d in pendingDestroys.ToArray())
             {
                 if (d.Value > Time.time + 1e-5f) continue;
-                pendingDestroys.Remove(d);
+                pendingDestroys.RemoveAll(p => ReferenceEquals(p.Key, d.Key) && p.Value == d.Value);
                 DestroyNow(d.Key);
             }
             coroutines.RemoveAll(c => c.done);
@@ -803,7 +803,7 @@ namespace UnityEngine
             {
                 if (component is Transform) return;
                 Finish(component, component.gameObject.activeInHierarchy);
-                component.gameObject.components.Remove(component);
+                component.gameObject.components.RemoveAll(c => ReferenceEquals(c, component));
                 return;
             }
             obj.destroyed = true;
@@ -819,7 +819,7 @@ namespace UnityEngine
                 Message(b, "OnDestroy", null);
             }
             c.destroyed = true;
-            components.Remove(c);
+            components.RemoveAll(x => ReferenceEquals(x, c));
             foreach (Coroutine co in coroutines)
                 if (co.owner == c) co.done = true;
         }

@@ -12,7 +12,7 @@ namespace UnityEngine
         internal static Object Clone(Object original, Transform parent, bool worldPositionStays, KeyValuePair<Vector3, Quaternion>? placement)
         {
             GameObject source = original as GameObject ?? ((Component)original).gameObject;
-            Dictionary<object, object> map = new Dictionary<object, object>();
+            Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             GameObject copy = CopyObject(source, map);
             foreach (KeyValuePair<object, object> pair in new List<KeyValuePair<object, object>>(map))
                 if (pair.Key is Component && !(pair.Key is Transform))
