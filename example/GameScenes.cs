@@ -8,7 +8,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The game's prefabs and scenes as their asset and scene files would hold them. Register makes
-/// the prefabs and registers "Main", "Room1" and "Room2"; loading a scene builds its objects
+/// the prefabs and registers the scenes; loading a scene builds its objects
 /// inactive, sets their serialized fields and then activates them, as a scene load does. The
 /// fields name what a host reaches beyond GameController's public ones.
 /// </summary>
@@ -43,6 +43,7 @@ public static partial class GameScenes
         Engine.RegisterScene("Main", BuildMain);
         Engine.RegisterScene("Room1", () => BuildRoom("Room1"));
         Engine.RegisterScene("Room2", () => BuildRoom("Room2"));
+        RegisterMap();
     }
 
     // PREFABS
@@ -53,7 +54,8 @@ public static partial class GameScenes
         {
             BunnyPrefab(BunnyCodeName.BUNNY_1, BunnyType.COMMON, "Fluffy", true),
             BunnyPrefab(BunnyCodeName.BUNNY_2, BunnyType.RARE, "Spotty", false),
-            BunnyPrefab(BunnyCodeName.BUNNY_3, BunnyType.EPIC, "Stripy", false)
+            BunnyPrefab(BunnyCodeName.BUNNY_3, BunnyType.EPIC, "Stripy", false),
+            BunnyPrefab(BunnyCodeName.BUNNY_4, BunnyType.LEGENDARY, "Curly", false)
         };
         Items = new[]
         {
@@ -61,6 +63,8 @@ public static partial class GameScenes
             ItemPrefab("Feather", ItemCodeName.FEATHER, WeaponType.Swingable, WeaponsController.HowToUseType.TapDropPickup, false, "Something up there tickles"),
             ItemPrefab("Shovel", ItemCodeName.SHOVEL, WeaponType.Swingable, WeaponsController.HowToUseType.TapDropPickup, false, "Dig where it sleeps")
         };
+        AddItemsInUse();
+        AddAtticItems();
 
         GameObject heart = Prefab("Heart", typeof(SpriteRenderer), typeof(Rigidbody2D), typeof(CircleCollider2D));
         heartPrefab = Add<HeartItem>(heart, ("body", heart.GetComponent<Rigidbody2D>()));
@@ -80,8 +84,11 @@ public static partial class GameScenes
             ("foundTimesText", Text(bunnySlot.transform, "FoundTimes")), ("glowImage", Img(bunnySlot.transform, "Glow")), ("lockedColor", Color.black));
 
         GameObject itemSlot = Prefab("ItemSlot", typeof(RectTransform), typeof(Image), typeof(Button));
+        Button itemLocked = Btn(itemSlot.transform, "Locked");
         itemSlotPrefab = Add<WeaponListItem>(itemSlot, ("_image", itemSlot.GetComponent<Image>()),
-            ("lockedButtonGO", Btn(itemSlot.transform, "Locked").gameObject), ("lockedColor", Color.black));
+            ("lockedButtonGO", itemLocked.gameObject), ("lockedColor", Color.black));
+        itemSlot.GetComponent<Button>().onClick.AddPersistentListener(itemSlotPrefab, "Use");
+        itemLocked.onClick.AddPersistentListener(itemSlotPrefab, "Info");
 
         GameObject row = Prefab("Objective", typeof(RectTransform));
         objectivePrefab = Add<RoomInfoListItem>(row, ("image", Img(row.transform, "Image")), ("lockedIconGO", Panel(row.transform, "Locked")),
@@ -151,7 +158,9 @@ public static partial class GameScenes
         RoomInfoManager roomInfoManager = Add<RoomInfoManager>(hub, ("rooms", new[]
         {
             RoomEntry(RoomCodeName.ROOM_1, "Bunny Room", "Room1", true, 0, new[] { Bunnies[0], Bunnies[1] }, ItemCodeName.BAT, ItemCodeName.FEATHER),
-            RoomEntry(RoomCodeName.ROOM_2, "Garden", "Room2", false, 50, new[] { Bunnies[2] }, ItemCodeName.SHOVEL)
+            RoomEntry(RoomCodeName.ROOM_2, "Garden", "Room2", false, 50, new[] { Bunnies[2] }, ItemCodeName.SHOVEL, ItemCodeName.WATER_GUN, ItemCodeName.BOMB),
+            RoomEntry(RoomCodeName.ROOM_3, "Attic", "Room3", false, 100, new[] { Bunnies[3] }, atticItems),
+            RoomEntry(RoomCodeName.ROOM_4, "Cellar", null, false, 0, new Bunny[0])
         }));
         UserInput userInput = hub.AddComponent<UserInput>();
         hub.AddComponent<PlayerPrefManager>();
@@ -168,11 +177,12 @@ public static partial class GameScenes
         GameObject audioGO = Root("AudioManager");
         AudioMixerGroup sfxGroup = new AudioMixerGroup(), musicGroup = new AudioMixerGroup();
         Audio = Add<AudioManager>(audioGO, ("musicAudioSource", Source(audioGO, musicGroup)), ("musicAudioSourceAux", Source(audioGO, musicGroup)),
-            ("sfxAudioSoure", Source(audioGO, sfxGroup)), ("masterAudioMixer", new AudioMixer()),
+            ("sfxAudioSoure", Source(audioGO, sfxGroup)), ("masterAudioMixer", Mixer = new AudioMixer()),
             ("sfxAudioMixerGroup", sfxGroup), ("musicAudioMixerGroup", musicGroup),
-            ("sfxAudioClips", Clips(AudioManager.BOX_HIT, AudioManager.PAIN_LINES, new[] { AudioManager.BUNNY_EXPLOSION, AudioManager.EGG_CRACK,
+            ("sfxAudioClips", Clips(AudioManager.BOX_HIT, AudioManager.PAIN_LINES, AtticClips, new[] { AudioManager.BUNNY_EXPLOSION, AudioManager.EGG_CRACK,
                 AudioManager.EGG_CRACKING, AudioManager.NEW_BUNNY, AudioManager.PICKUP_HEARTS, AudioManager.PICKUP_FEET, AudioManager.CLICK,
-                AudioManager.CHOIR_SOUND, AudioManager.BACKPACK })),
+                AudioManager.CHOIR_SOUND, AudioManager.BACKPACK, AudioManager.BOMB, AudioManager.MAP_SWIPE, AudioManager.CHAIN_UNLOCKING,
+                AudioManager.BUTTON_PRESS, AudioManager.CAMERA_FLASH })),
             ("musicAudioClips", Clips(new[] { AudioManager.MUSIC_GAME, AudioManager.MUSIC_MAP })));
 
         GameObject canvasGO = Root("Canvas", typeof(RectTransform), typeof(Canvas), typeof(GraphicRaycaster), typeof(Animator));
@@ -181,6 +191,7 @@ public static partial class GameScenes
         InfoPanels infoPanels = Add<InfoPanels>(Panel(ui, "InfoPanels"), ("feetText", Text(ui, "Feet")), ("feetNotification", Notice(ui, "FeetNotice")),
             ("heartsText", Text(ui, "Hearts")), ("heartsNotification", Notice(ui, "HeartsNotice")));
         UIController uiController = Add<UIController>(canvasGO, ("_anim", canvasGO.GetComponent<Animator>()), ("_infoPanels", infoPanels));
+        MapButton = OpenMapButton(ui, uiController);
 
         GameObject bunnyCameraGO = Root("BunnyCamera", typeof(Camera));
         bunnyCameraGO.transform.position = new Vector3(0f, 40f, 0f);
@@ -190,6 +201,7 @@ public static partial class GameScenes
             ("panel", CollectionPanel(ui)), ("infoPopupDialog", BunnyInfo(ui, bunnyCamera)), ("backpackEggGO", Panel(ui, "BackpackEgg")));
 
         WeaponsController weaponsController = Weapons(ui);
+        BackpackButton = OpenItemsButton(ui, weaponsController);
         RoomInfoController roomInfoController = Objectives(ui);
 
         GameObject egg = Root("Egg", typeof(CircleCollider2D));
@@ -216,6 +228,9 @@ public static partial class GameScenes
             ("heartsAtFirstLevel", 10), ("heartsPerLevel", 5), ("feetRewardPerLevel", 1), ("bunnyCostInFeet", 20), ("bunnyCostInFeetPerLevel", 10),
             ("bunnyTypeColors", new[] { Color.white, new Color(0.3f, 0.6f, 1f), new Color(0.7f, 0.3f, 1f), new Color(1f, 0.8f, 0.2f) }));
 
+        BuildGameParts(ui);
+        BuildShopTutorial(ui);
+        BuildPanels(ui);
         // The egg waits hidden until GameController spawns it.
         Activate(egg);
     }
@@ -341,6 +356,8 @@ public static partial class GameScenes
         Limits limits = Add<Limits>(roomGO, ("floor", Wall(r, "Floor")), ("leftWall", Wall(r, "LeftWall")), ("rightWall", Wall(r, "RightWall")),
             ("ceiling", Wall(r, "Ceiling")), ("background", Child(r, "Background", typeof(SpriteRenderer)).transform));
         Floor = limits.floor.GetComponent<Collider2D>();
+        BuildTouchToys(r);
+        if (sceneName == "Room3") BuildAttic(r);
         Room = Add<Room>(roomGO, ("musicName", AudioManager.MUSIC_GAME), ("limits", limits), ("defaultPosition", new Vector2(0f, -5f)),
             ("cameraSize", 10f), ("topY", 12f), ("botY", -12f), ("rightX", 10f), ("leftX", -10f));
 

@@ -171,10 +171,13 @@ public class Interactible : MonoBehaviour
             }
         }
 
-        // q and -q describe the same rotation, so forcing w to be non-negative keeps the
-        // orientation while holding the quaternion in one hemisphere.
+        // q and -q describe the same rotation, so negating all four parts when w is negative keeps
+        // the orientation while holding the quaternion in one hemisphere.
         var rot = transform.rotation;
-        rot.w = Mathf.Abs(rot.w);
+        if (rot.w < 0)
+        {
+            rot = new Quaternion(-rot.x, -rot.y, -rot.z, -rot.w);
+        }
         transform.rotation = rot;
     }
 

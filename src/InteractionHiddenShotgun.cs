@@ -31,7 +31,7 @@ public class InteractionHiddenShotgun : Interaction {
 
 	void OnTriggerEnter2D(Collider2D coll) 
 	{
-		if(coll.tag == "WeaponTazer") 
+		if(coll.tag == "WeaponTaser") 
 		{
 			_tongueAnimator.SetBool("scream", true);
 			_eyesAnimator.enabled = true;
@@ -45,7 +45,7 @@ public class InteractionHiddenShotgun : Interaction {
 	/// </summary>
 	void OnTriggerStay2D(Collider2D coll)
 	{
-		if (coll.tag == "WeaponTazer")
+		if (coll.tag == "WeaponTaser")
 		{
 			currentInteractionTime += Time.deltaTime;
 			if (currentInteractionTime >= _interactionTime)
@@ -61,7 +61,7 @@ public class InteractionHiddenShotgun : Interaction {
 	void OnTriggerExit2D(Collider2D coll)
 	{
 
-		if (coll.tag == "WeaponTazer")
+		if (coll.tag == "WeaponTaser")
 		{
 			currentInteractionTime = 0f;
 			_tongueAnimator.SetBool("scream", false);

@@ -32,6 +32,7 @@ public class UserInput : MonoBehaviour
     private bool touching;
     private bool pinching;
     private Vector2 lastScreenPosition;
+    private float downTime;
 
     void Start()
     {
@@ -172,6 +173,7 @@ public class UserInput : MonoBehaviour
         }
 
         pointerActive = true;
+        downTime = Time.time;
         lastScreenPosition = screenPosition;
         pointerPosition = Camera.main.ScreenToWorldPoint(screenPosition);
 
@@ -249,6 +251,12 @@ public class UserInput : MonoBehaviour
         if (pointerActive)
         {
             pointerPosition = Camera.main.ScreenToWorldPoint(screenPosition);
+
+            // A shootable item in hand fires at every tap, harder the longer it was held.
+            if (gameController.currentWeapon != null && gameController.currentWeapon.type == WeaponType.Shootable)
+            {
+                gameController.currentWeapon.Shoot(pointerPosition, Time.time - downTime);
+            }
         }
 
         pointerActive = false;

@@ -1,7 +1,7 @@
 // Stand-in for the app store's billing service (in-app purchases) that IAPurchaseManager sells
 // the feet packs through. Plain: it starts with the product ids it is given, prices them with
-// fixed values, and answers each call on a later frame. Every purchase answers unpaid (cancelled)
-// unless a test's own call sets PayForTests.
+// fixed values, and answers each call a second later, as a store over the network would. Every
+// purchase answers unpaid (cancelled) unless a test's own call sets PayForTests.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -15,7 +15,7 @@ public static class AppStore
     private static readonly string[] Prices = { "$0.99", "$1.99", "$4.99", "$9.99" };
     private static readonly Dictionary<string, string> priceById = new Dictionary<string, string>();
 
-    /// <summary>Starts the store with these products; onInitialized(error) comes a frame later.</summary>
+    /// <summary>Starts the store with these products; onInitialized(error) comes a second later.</summary>
     public static void Initialize(string[] productIds, Action<bool> onInitialized)
     {
         priceById.Clear();
@@ -32,7 +32,7 @@ public static class AppStore
         return priceById.TryGetValue(productId, out price) ? price : "";
     }
 
-    /// <summary>onDone(productId, paid) comes a frame later.</summary>
+    /// <summary>onDone(productId, paid) comes a second later.</summary>
     public static void Purchase(string productId, Action<string, bool> onDone)
     {
         bool paid = PayForTests;
@@ -50,7 +50,7 @@ public static class AppStore
     {
         public IEnumerator Answer(Action answer)
         {
-            yield return null;
+            yield return new WaitForSeconds(1f);
             answer();
             Destroy(gameObject);
         }

@@ -94,10 +94,10 @@ namespace UnityEngine
             {
                 transform.position += (Vector3)(velocity * dt);
             }
+            // Turned on from the current rotation, as a body's unwrapped angle would be.
             if (angularVelocity != 0)
             {
-                Vector3 e = transform.eulerAngles;
-                transform.eulerAngles = new Vector3(e.x, e.y, e.z + angularVelocity * dt);
+                transform.rotation = Quaternion.Euler(0f, 0f, angularVelocity * dt) * transform.rotation;
             }
         }
     }

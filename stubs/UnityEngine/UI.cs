@@ -12,12 +12,26 @@ namespace UnityEngine.Events
     public delegate void UnityAction<T0>(T0 arg0);
 
     /// <summary>
-    /// Listeners added at run time; like the engine's, they are not copied with the object.
+    /// Listeners added at run time; like the engine's, they are not copied with the object. Calls
+    /// wired in the editor (AddPersistentListener, for the host) are copied, pointed at the copy.
     /// </summary>
     [Serializable]
     public class UnityEvent
     {
+        [Serializable]
+        class PersistentCall
+        {
+            public Object target;
+            public string methodName;
+        }
+
         [NonSerialized] List<UnityAction> listeners;
+        List<PersistentCall> persistentCalls = new List<PersistentCall>();
+
+        public void AddPersistentListener(Object target, string methodName)
+        {
+            persistentCalls.Add(new PersistentCall { target = target, methodName = methodName });
+        }
 
         List<UnityAction> Listeners
         {
@@ -41,6 +55,11 @@ namespace UnityEngine.Events
 
         public void Invoke()
         {
+            foreach (PersistentCall call in persistentCalls.ToArray())
+            {
+                if (call.target != null)
+                    call.target.GetType().GetMethod(call.methodName).Invoke(call.target, null);
+            }
             foreach (UnityAction call in Listeners.ToArray())
             {
                 call();

@@ -1,0 +1,179 @@
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+public class ItemsTests : EngineTest
+{
+    private readonly GameController game;
+
+    public ItemsTests() => game = StartGame();
+
+    private static T Named<T>(Component root, string name) where T : Component =>
+        root.GetComponentsInChildren<T>(true).First(c => c.name == name);
+
+    private static void Press(Vector3 world)
+    {
+        Engine.SetMouse(true, Camera.main.WorldToScreenPoint(world));
+        Engine.Frame();
+    }
+
+    private static void Release(Vector3 world)
+    {
+        Engine.SetMouse(false, Camera.main.WorldToScreenPoint(world));
+        Engine.Frame();
+    }
+
+    private Weapon Use(ItemCodeName codeName)
+    {
+        game.UseWeapon(game.GetItemPrefabWithCodeName(codeName), Vector3.zero);
+        Engine.Frame();
+        return game.currentWeapon;
+    }
+
+    private static DestroyOnHit Fire(Vector3 aim, params object[] prefabFields)
+    {
+        for (int i = 0; i < prefabFields.Length; i += 2) Engine.SetField(GameScenes.Drop, (string)prefabFields[i], prefabFields[i + 1]);
+        DestroyOnHit[] before = Object.FindObjectsOfType<DestroyOnHit>();
+        Press(aim);
+        Release(aim);
+        Engine.Frame();
+        return Object.FindObjectsOfType<DestroyOnHit>().Single(b => !before.Contains(b));
+    }
+
+    private static int Played(string clip) => GameScenes.Audio.GetComponents<AudioSource>().Sum(s => s.OneShots.Count(c => c.clip.name == clip));
+
+    [Fact]
+    public void PanelGroupsByRoomUsesUnlockedHintsLockedAndBackpackPutsShootableAway()
+    {
+        WeaponsController weapons = game.weaponsController;
+        WeaponsPanel panel = Named<WeaponsPanel>(weapons, "WeaponsPanel");
+        ItemInfoController info = weapons.itemInfoController;
+        GameScenes.BackpackButton.onClick.Invoke();
+        Engine.Run(0.5f);
+        Assert.True(panel.IsShown());
+        Assert.Equal("1/" + game.items.Length, Named<TMP_Text>(panel, "Found").text);
+        Assert.Equal(new[] { "Bunny Room:2", "Garden:3" }, panel.GetComponentsInChildren<RoomItemGroup>(true).Take(2)
+            .Select(g => g.roomNameText.text + ":" + g.GetComponentsInChildren<WeaponListItem>(true).Length));
+        WeaponListItem Slot(string name) => panel.GetComponentsInChildren<WeaponListItem>(true).First(s => s.item.name == name);
+
+        Slot("Feather").GetComponent<Button>().onClick.Invoke();
+        Engine.Run(0.5f);
+        Assert.Equal((true, "Something up there tickles", false), (info.IsShown(), Named<TMP_Text>(info, "Description").text, Named<Button>(info, "Select").gameObject.activeSelf));
+        Assert.Null(game.currentWeapon);
+
+        Slot("Bat").GetComponent<Button>().onClick.Invoke();
+        Engine.Run(0.5f);
+        Assert.Equal(("Bat(Clone)", GameScenes.Room.defaultPosition), (game.currentWeapon.name, (Vector2)game.currentWeapon.transform.position));
+        Assert.False(panel.IsShown());
+
+        game.itemsLockedData.Unlock((int)ItemCodeName.WATER_GUN);
+        GameScenes.BackpackButton.onClick.Invoke();
+        Slot("Water Gun").Info();
+        Engine.Run(0.5f);
+        Assert.Equal("How to use: Tap anywhere to shoot. Hold for a more powerful shot.", Named<TMP_Text>(info, "Description").text);
+        Named<Button>(info, "Select").onClick.Invoke();
+        Engine.Run(0.5f);
+        Assert.Equal(("Water Gun(Clone)", true), (game.currentWeapon.name, Named<Image>(weapons, "CurrentShootable").gameObject.activeSelf));
+        Assert.Single(Object.FindObjectsOfType<Weapon>());
+
+        GameScenes.BackpackButton.onClick.Invoke();
+        Engine.Run(0.5f);
+        Assert.Equal((false, false, 1), (game.currentWeapon != null, panel.IsShown(), Played(AudioManager.BACKPACK)));
+        Assert.Empty(Object.FindObjectsOfType<Weapon>());
+    }
+
+    [Fact]
+    public void DroppedItemIsSwungAndPutAwayInTheBackpack()
+    {
+        Weapon feather = Use(ItemCodeName.FEATHER);
+        Animator backpack = Named<Animator>(game.weaponsController, "Backpack");
+        Vector2 start = feather.transform.position, bag = game.weaponsController.PutAwayItemPosition();
+
+        Press(start);
+        Assert.True(backpack.Bools["open"]);
+        Engine.SetMouse(true, Camera.main.WorldToScreenPoint(bag));
+        Engine.Run(1f);
+        Assert.True(Vector2.Distance(feather.transform.position, bag) < 0.5f);
+        Assert.True(backpack.Bools["near"]);
+        Release(bag);
+
+        Assert.True(game.currentWeapon == null && feather == null);
+        Assert.False(backpack.Bools["open"]);
+    }
+
+    [Fact]
+    public void ShootableFiresAtTapsHarderWhenHeldAndBulletsHitOrExpire()
+    {
+        Weapon gun = Use(ItemCodeName.WATER_GUN);
+        Vector3 aim = gun.transform.position + Vector3.right * 5f;
+
+        DestroyOnHit tapped = Fire(aim);
+        Press(aim);
+        Engine.Run(1f);
+        Release(aim);
+        Engine.Run(0.1f);
+        DestroyOnHit held = Object.FindObjectsOfType<DestroyOnHit>().Single(b => b != tapped);
+        Vector2 slow = tapped.GetComponent<Rigidbody2D>().velocity, fast = held.GetComponent<Rigidbody2D>().velocity;
+        Assert.True(slow.x > 0f && fast.x > 3f * slow.x && fast.y == 0f);
+        Assert.Same(gun, game.currentWeapon);
+
+        Engine.Contact(held.GetComponent<Collider2D>(), GameScenes.Floor, ContactPhase.Enter);
+        Engine.Frame();
+        Assert.True(held == null);
+        Assert.Equal(1, AudioManager.BOX_HIT.Sum(Played));
+        Engine.Run(3f);
+        Assert.True(tapped == null);
+    }
+
+    [Fact]
+    public void BulletsStickHideBreakOrPingPongAsSet()
+    {
+        Weapon gun = Use(ItemCodeName.WATER_GUN);
+        game.ReviveBunnyFromPrefab(GameScenes.Bunnies[0]);
+        Collider2D spine = game.currentBunny.colliders[0];
+        Vector3 aim = gun.transform.position + Vector3.right * 5f;
+
+        DestroyOnHit stuck = Fire(aim, "sticky", true, "stickerCooldown", -1f, "onHitAction", OnHitActionType.Stick);
+        Engine.Contact(stuck.GetComponent<Collider2D>(), spine, ContactPhase.Enter, stuck.transform.position);
+        Assert.Equal((spine.transform, false), (stuck.transform.parent, stuck.GetComponent<Collider2D>().enabled));
+        Assert.Single(spine.GetComponentsInChildren<Sticker>());
+        Assert.Single(Object.FindObjectsOfType<HeartItem>());
+
+        DestroyOnHit hidden = Fire(aim, "sticky", false, "onHitAction", OnHitActionType.Hide);
+        Engine.Contact(hidden.GetComponent<Collider2D>(), GameScenes.Floor, ContactPhase.Enter);
+        Assert.False(hidden.gameObject.activeSelf);
+
+        GameScenes.Drop.gameObject.tag = Exploder2D.Exploder2DObject.Tag;
+        DestroyOnHit broken = Fire(aim, "onHitAction", OnHitActionType.Destroy, "breakable", true);
+        Engine.Contact(broken.GetComponent<Collider2D>(), GameScenes.Floor, ContactPhase.Enter);
+        Engine.Frame();
+        Assert.False(broken == null || broken.gameObject.activeSelf);
+        Assert.InRange(Exploder2D.Utils.Exploder2DSingleton.Exploder2DInstance.Fragments.Count, 3, 5);
+
+        DestroyOnHit pong = Fire(aim, "breakable", false, "pingPongMovement", true, "pingPongDistance", 4f, "totalLifeTime", -1f);
+        Engine.Run(0.5f);
+        Assert.True(Vector2.Distance(pong.transform.position, gun.transform.position) >= 2f);
+        Engine.Run(1f);
+        Assert.Equal((gun.transform, gun.transform.position), (pong.transform.parent, pong.transform.position));
+    }
+
+    [Fact]
+    public void BombGoesOffOnlyOnAHardHit()
+    {
+        Weapon bomb = Use(ItemCodeName.BOMB);
+        game.ReviveBunnyFromPrefab(GameScenes.Bunnies[0]);
+        Collider2D spine = game.currentBunny.colliders[0];
+
+        Engine.Contact(bomb.GetComponent<Collider2D>(), spine, ContactPhase.Enter, spine.transform.position, new Vector2(0f, 2f));
+        Engine.Frame();
+        Assert.Equal((false, 0), (bomb == null, Played(AudioManager.BOMB)));
+
+        Engine.Contact(bomb.GetComponent<Collider2D>(), spine, ContactPhase.Enter, spine.transform.position, new Vector2(0f, 10f));
+        Engine.Frame();
+        Assert.Equal((true, 1), (bomb == null, Played(AudioManager.BOMB)));
+        Assert.True(game.currentWeapon == null && Object.FindObjectsOfType<HeartItem>().Length == 1);
+    }
+}
