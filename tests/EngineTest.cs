@@ -49,6 +49,14 @@ public abstract class EngineTest : IDisposable
         Engine.Frame();
     }
 
+    /// <summary>The component of that type on the object of that name under root.</summary>
+    protected static T Named<T>(Component root, string name) where T : Component
+    {
+        foreach (T c in root.GetComponentsInChildren<T>(true))
+            if (c.name == name) return c;
+        throw new InvalidOperationException("No " + typeof(T).Name + " named " + name);
+    }
+
     /// <summary>Adds a component to an inactive object and sets its fields, as a scene file does;
     /// the caller activates the object.</summary>
     protected static T Make<T>(GameObject go, params object[] fields) where T : Component

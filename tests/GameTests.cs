@@ -12,9 +12,6 @@ public class GameTests : EngineTest
     private GameController game;
     private GameData Data => game.gameDataSerializer.GetData();
 
-    private static T Named<T>(Component root, string name) where T : Component =>
-        root.GetComponentsInChildren<T>(true).First(c => c.name == name);
-
     private static string Text(Component root, string name) => Named<TMP_Text>(root, name).text;
 
     private static void Click(Component root, string name) => Named<Button>(root, name).onClick.Invoke();

@@ -11,9 +11,6 @@ public class ItemsTests : EngineTest
 
     public ItemsTests() => game = StartGame();
 
-    private static T Named<T>(Component root, string name) where T : Component =>
-        root.GetComponentsInChildren<T>(true).First(c => c.name == name);
-
     private static void Press(Vector3 world)
     {
         Engine.SetMouse(true, Camera.main.WorldToScreenPoint(world));
