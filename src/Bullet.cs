@@ -238,11 +238,11 @@ public class DestroyOnHit : MonoBehaviour
 
             if (body == null)
             {
-                OnHit?.Invoke(isPlayer, transform.position, Vector2.zero);
+                OnHit.Invoke(isPlayer, transform.position, Vector2.zero);
             }
             else
             {
-                OnHit?.Invoke(isPlayer, transform.position, body.velocity);
+                OnHit.Invoke(isPlayer, transform.position, body.velocity);
             }
 
             if (isPlayer)
