@@ -105,7 +105,7 @@ public static class Program
     /// <summary>
     /// A tap at a point in the world: the button down for one frame, up the next.
     /// </summary>
-    private static void Tap(Vector3 worldPosition)
+    public static void Tap(Vector3 worldPosition)
     {
         Vector3 screen = Camera.main.WorldToScreenPoint(worldPosition);
         Engine.SetMouse(true, screen);

@@ -39,14 +39,10 @@ public abstract class EngineTest : IDisposable
         return GameScenes.Game;
     }
 
-    /// <summary>Taps a world point as a player would: one frame down, one frame up.</summary>
+    /// <summary>Taps a world point as a player would (the example's tap).</summary>
     protected static void Tap(Vector3 world)
     {
-        Vector3 screen = Camera.main.WorldToScreenPoint(world);
-        Engine.SetMouse(true, screen);
-        Engine.Frame();
-        Engine.SetMouse(false, screen);
-        Engine.Frame();
+        Program.Tap(world);
     }
 
     /// <summary>The component of that type on the object of that name under root.</summary>
