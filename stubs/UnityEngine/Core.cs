@@ -600,7 +600,9 @@ namespace UnityEngine
             SendMouseEvents();
             CallAll("Update");
             ResumeWhere(c => c.yieldFrame < Time.frameCount && (c.waitingOn == null || (c.waitingOn is WaitForSeconds && Time.time >= c.resumeTime - 1e-5f)));
+            Animator.UpdateAll(Time.deltaTime);
             CallAll("LateUpdate");
+            Canvas.PlaceAll();
 
             foreach (Camera cam in Camera.allCameras)
                 cam.gameObject.SendMessage("OnPostRender", null, SendMessageOptions.DontRequireReceiver);

@@ -31,7 +31,7 @@ namespace UnityEngine.SceneManagement
             {
                 if (mode == LoadSceneMode.Single)
                     foreach (string loaded in Engine.loadedScenes.ToArray()) Engine.UnloadScene(loaded);
-                Engine.LoadScene(sceneName);
+                Engine.LoadScene(sceneName, mode);
                 op.isDone = true;
             });
             return op;
@@ -91,13 +91,14 @@ namespace UnityEngine
             loadingScene = null;
         }
 
-        internal static void LoadScene(string name)
+        internal static void LoadScene(string name, LoadSceneMode mode)
         {
             Action build;
             if (!sceneBuilders.TryGetValue(name, out build))
                 throw new ArgumentException("Scene '" + name + "' couldn't be loaded because it has not been registered");
             loadedScenes.Add(name);
-            Time.levelLoadTime = Time.time;
+            // Time since level load counts from the last load that replaced the scenes.
+            if (mode == LoadSceneMode.Single) Time.levelLoadTime = Time.time;
             loadingScene = new Scene { name = name };
             try
             {

@@ -1,5 +1,5 @@
 // Stands in for the engine's UI (UnityEngine.UI: Graphic, Image, RawImage, Button, ScrollRect,
-// GraphicRaycaster; UnityEngine: Canvas, CanvasGroup, GUILayout; UnityEngine.EventSystems.EventSystem;
+// GraphicRaycaster; UnityEngine: Canvas, placed in front of its camera, CanvasGroup, GUILayout; UnityEngine.EventSystems.EventSystem;
 // UnityEngine.Events: UnityEvent, UnityAction). Nothing is drawn; values are held, events call their listeners.
 using System;
 using System.Collections.Generic;
@@ -168,10 +168,28 @@ namespace UnityEngine.UI
 
 namespace UnityEngine
 {
+    /// <summary>
+    /// A canvas that has a camera is placed as the engine places it before drawing: planeDistance in
+    /// front of the camera, facing it, a unit of the canvas a pixel of the screen, its centre the
+    /// screen's centre.
+    /// </summary>
     public class Canvas : Behaviour
     {
         public Camera worldCamera;
         public float planeDistance = 100f;
+
+        internal static void PlaceAll()
+        {
+            foreach (Component c in Engine.components.ToArray())
+            {
+                Canvas canvas = c as Canvas;
+                if (canvas == null || canvas.destroyed || !canvas.isActiveAndEnabled || canvas.worldCamera == null) continue;
+                Transform view = canvas.worldCamera.transform;
+                canvas.transform.position = view.position + view.rotation * Vector3.forward * canvas.planeDistance;
+                canvas.transform.rotation = view.rotation;
+                canvas.transform.localScale = Vector3.one * (2f * canvas.worldCamera.orthographicSize / Screen.height);
+            }
+        }
     }
 
     public class CanvasGroup : Component
