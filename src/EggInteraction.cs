@@ -144,6 +144,7 @@ public class EggInteraction : Interaction
     {
         // -1 means no crack is shown; the first tap reveals step 0.
         currentStep = -1;
+        inputEnabled = false;
         for (int i = 0; i < steps.Length; i++)
         {
             steps[i].SetActive(false);

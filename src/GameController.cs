@@ -372,6 +372,8 @@ public class GameController : Singleton<GameController>
             Destroy(currentBunny.gameObject);
         }
 
+        // The room holds a bunny or an egg: a bunny placed while the egg waits takes its place.
+        egg.Hide();
         currentBunny = Instantiate(bunnyPrefab, currentRoom.defaultPosition, Quaternion.identity);
         currentBunnyCollectedHearts = bunniesData.GetHearts(bunnyPrefab);
         currentBunny.UpdateDamages((float)currentBunnyCollectedHearts / GetTotalHeartsFromBunny(bunnyPrefab));
@@ -549,15 +551,12 @@ public class GameController : Singleton<GameController>
         itemsLockedData.Save();
     }
 
+    /// <summary>
+    /// Gives what a new save gives: each bunny is made again as BunniesDataSerializer first makes it.
+    /// </summary>
     public void ResetBunnywiths()
     {
-        for (int i = 0; i < bunnies.Length; i++)
-        {
-            bunniesData.ResetLevel(bunnies[i]);
-            bunniesData.ResetHearts(bunnies[i]);
-            bunniesData.SetUnlocked(bunnies[i], bunnies[i].unlockByDefault);
-        }
-
+        bunniesData.loadedData.Clear();
         bunniesData.Save();
     }
 
