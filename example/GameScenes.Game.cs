@@ -4,7 +4,8 @@ using UnityEngine.Audio;
 using UnityEngine.UI;
 
 /// <summary>
-/// The main scene's egg speed-up panel, with the button that opens it, and the debug panel.
+/// The main scene's egg speed-up panel, with the button that opens it (its close button is made with
+/// the other popups'), and the debug panel.
 /// </summary>
 public static partial class GameScenes
 {
@@ -19,7 +20,7 @@ public static partial class GameScenes
 
         Speedup = Dialog<EggSpeedupPanel>(ui, "EggSpeedupPanel");
         Transform p = Speedup.transform;
-        Button half = Btn(p, "HalfAnHour"), full = Btn(p, "OneHour"), finish = Btn(p, "Finish");
+        Button half = At(Btn(p, "HalfAnHour"), -250f, -300f), full = At(Btn(p, "OneHour"), 250f, -300f), finish = At(Btn(p, "Finish"), 0f, -500f);
         Set(Speedup, ("_halfBonusCost", 5), ("_fullBonusCost", 10), ("_heartsText", Text(p, "Hearts")), ("_heartsProgressBar", Bar(p, "HeartsBar")),
             ("_halfAnHourButtonCostText", Text(half.transform, "Cost")), ("_oneHourButtonCostText", Text(full.transform, "Cost")),
             ("_halfAnHourButton", half), ("_oneHourButton", full), ("_finishButton", finish), ("_finishCostText", Text(finish.transform, "Cost")),

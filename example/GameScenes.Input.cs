@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The room's touch toys: a drawer that slides, a door that swings, a letter that lights up and
-/// a zombie arm that bites.
+/// a zombie arm that bites and, a trigger, gives a fist its high five.
 /// </summary>
 public static partial class GameScenes
 {
@@ -18,6 +18,7 @@ public static partial class GameScenes
         GameObject letter = Toy(room, "Letter", new Vector2(-3f, 2f), typeof(Animator));
         Letter = Add<LetterInteraction>(letter, ("letterID", 3), ("animator", letter.GetComponent<Animator>()));
         GameObject arm = Toy(room, "ZombieArm", new Vector2(3f, 2f), typeof(Animator));
+        Col(arm).isTrigger = true;
         ZombieArm = Add<InteractionZombieArm>(arm, ("animator", arm.GetComponent<Animator>()),
             ("highFivePS", Child(arm.transform, "HighFive", typeof(ParticleSystem)).GetComponent<ParticleSystem>()));
     }

@@ -4,8 +4,8 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The main scene's buttons that open the bunny collection, the objectives, the settings and the
-/// screenshot panel; the settings and screenshot panels; the bunny info popup's way to the map and
-/// the item popup's share button.
+/// screenshot panel; the settings and screenshot panels; the bunny info popup's way to the map, the
+/// item popup's share button, and the close buttons of the popups.
 /// </summary>
 public static partial class GameScenes
 {
@@ -65,6 +65,17 @@ public static partial class GameScenes
         Set(Screenshot, ("screenshotImage", Child(p, "Shot", typeof(RectTransform), typeof(RawImage)).GetComponent<RawImage>()),
             ("flash", Img(p, "Flash")), ("disableItems", new[] { ui.GetComponentInChildren<InfoPanels>(true).gameObject, MapButton.gameObject,
                 BunniesButton.gameObject, ObjectivesButton.gameObject, SettingsButton.gameObject, CameraButton.gameObject }));
+
+        // Every popup without its own way out gets a close button wired to its Hide. The shop's
+        // loading dialog has none: it closes itself once the store answers (see ShopPanel).
+        foreach (PopupDialog dialog in ui.GetComponentsInChildren<PopupDialog>(true))
+        {
+            if (dialog != Screenshot && dialog != ShopLoading
+                && !Array.Exists(dialog.GetComponentsInChildren<Button>(true), b => b.name == "Close" && b.transform.parent == dialog.transform))
+            {
+                Btn(dialog.transform, "Close").onClick.AddListener(dialog.Hide);
+            }
+        }
     }
 
     private static T Named<T>(Transform root, string name) where T : Component

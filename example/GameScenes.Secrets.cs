@@ -3,8 +3,10 @@ using System.Linq;
 using UnityEngine;
 
 /// <summary>
-/// The attic ("Room3"): its hidden items, each found as its script says, and its toys; and the
-/// items they need, tagged as the scripts check (a gun's shot carries its tag).
+/// The hidden items of the rooms, each found as its script says: the feather in the Bunny Room, the
+/// shovel and the water gun in the Garden ("Room2"), the rest in the attic ("Room3") with its toys;
+/// and the items they need, tagged as the scripts check (a gun's shot carries its tag). The clips
+/// of their animators are plain: lengths, what they turn on or off, their events.
 /// </summary>
 public static partial class GameScenes
 {
@@ -48,9 +50,25 @@ public static partial class GameScenes
         return item;
     }
 
+    private static void BuildGarden(Transform r)
+    {
+        Lying(r, ItemCodeName.SHOVEL, new Vector2(4f, -9f));
+
+        // Tickled enough, the tentacle hides and the water gun shows.
+        GameObject s = Spot(r, "Tentacle", typeof(Animator));
+        Pic(s, "WaterGun", false);
+        Anim(s).AddState(new AnimationClip("ShowWeapon", 0.5f).SetActive(0.5f, "WaterGun", true), "show_weapon");
+        Animator tentacle = Pic(s, "Tentacle").AddComponent<Animator>();
+        tentacle.AddState(new AnimationClip("Hide", 0.5f).SetActive(0.5f, "", false), "hide");
+        Add<InteractionHiddenWaterGun>(s, ("_itemCodeName", ItemCodeName.WATER_GUN), ("tentacleAnim", tentacle), ("anim", Anim(s)));
+    }
+
     private static void BuildAttic(Transform r)
     {
-        spot = 0;
+        foreach ((ItemCodeName code, float x) in new[] { (ItemCodeName.CANE, -8f), (ItemCodeName.LIGHTER, -4f), (ItemCodeName.SPIKED_CLUB, 4f), (ItemCodeName.ULTIMATE_SWORD, 8f) })
+        {
+            Lying(r, code, new Vector2(x, -9f));
+        }
         Add<InteractionHiddenBlobTongue>(Spot(r, "BlobTongue"), ("_itemCodeName", ItemCodeName.BLOB_TONGUE));
 
         GameObject s = Spot(r, "Lurker", typeof(Animator));
@@ -62,6 +80,8 @@ public static partial class GameScenes
         s = Spot(r, "Crack");
         Pic(s, "Wall").tag = Exploder2D.Exploder2DObject.Tag;
         GameObject mother = Child(s.transform, "RatMother", typeof(Animator));
+        Anim(mother).AddState(new AnimationClip("Enter", 4f).AddEvent(0.5f, "TriggerCameraShake").AddEvent(1f, "ShowBubbleSpeech", 1)
+            .AddEvent(3.5f, "ShowBubbleSpeech", 0), "enter");
         Add<InteractionHiddenDeadRat>(s, ("_itemCodeName", ItemCodeName.DEAD_RAT), ("_deadRatGO", Pic(s, "DeadRat")), ("_ratMotherAnimation",
             Add<RatMotherAnimation>(mother, ("animator", Anim(mother)), ("bubbleSpeech", Pic(mother, "Bubble", false)))));
 
@@ -69,6 +89,7 @@ public static partial class GameScenes
         Add<InteractionHiddenEyeballGun>(s, ("_itemCodeName", ItemCodeName.EYEBALL_GUN), ("_interactible", Sleeper(Hidden(s, ItemCodeName.EYEBALL_GUN, Vector3.forward))));
 
         s = Spot(r, "Face", typeof(Animator));
+        Anim(s).AddState(new AnimationClip("SpitOut", 1f).AddEvent(0.5f, "SpitUp"), "spit_out");
         Add<InteractionHiddenFreezeGun>(s, ("_itemCodeName", ItemCodeName.FREEZE_GUN), ("faceAnim", Anim(s)),
             ("_weaponGO", Hidden(s, ItemCodeName.FREEZE_GUN, Vector3.up)), ("_collider2D", Col(s)));
 
@@ -118,10 +139,6 @@ public static partial class GameScenes
         Add<InteractionHiddenUmbrella>(s, ("_umbrellaSpriteRenderer", s.GetComponent<SpriteRenderer>()), ("_umbrellaCollider", Col(s)),
             ("_binCollider", Body(s, "Bin", Vector3.down).GetComponent<Collider2D>()));
 
-        s = Spot(r, "Tentacle", typeof(Animator));
-        Add<InteractionHiddenWaterGun>(s, ("_itemCodeName", ItemCodeName.WATER_GUN), ("tentacleAnim", Pic(s, "Tentacle").AddComponent<Animator>()),
-            ("anim", Anim(s)));
-
         s = Spot(r, "Grave");
         Add<InteractionHiddenZombiePunchingGun>(s, ("_itemCodeName", ItemCodeName.ZOMBIE_PUNCHING_GUN), ("_renderer", s.GetComponent<SpriteRenderer>()),
             ("_closedSprite", new Sprite()), ("_openedSprite", new Sprite()), ("_weaponGO", Pic(s, "Gun")), ("_trigger", Col(s)),
@@ -138,6 +155,7 @@ public static partial class GameScenes
             ("explosionPS", Particles(s, "Pop")));
 
         s = Spot(r, "BlueHead", typeof(Animator));
+        Anim(s).AddState(new AnimationClip("Hide", 1.5f).SetActive(0.5f, "Head", false).AddEvent(1.5f, "FinishedHideAnimation"), "hide");
         GameObject clown = Body(s, "ClownPicture", Vector3.up, true, typeof(TurnOnTouch));
         Add<InteractionBlueHead>(s, ("animator", Anim(s)), ("collider2D", Col(s)), ("blueHeadSpriteGO", Pic(s, "Head")),
             ("clownPictureInteractible", Sleeper(clown)), ("clownPictureSpriteRenderer", clown.GetComponent<SpriteRenderer>()));
@@ -155,7 +173,10 @@ public static partial class GameScenes
         s = Spot(r, "ZombieArm", typeof(Animator));
         Add<InteractionZombieArm>(s, ("animator", Anim(s)), ("highFivePS", Particles(s, "HighFive")));
 
-        s = Spot(r, "Blob");
+        // The blob's idle loop: it spits, eats a gnome and spits out a bomb.
+        s = Spot(r, "Blob", typeof(Animator));
+        Anim(s).AddState(new AnimationClip("Idle", 6f, true).SetActive(0f, "Bomb", false).AddEvent(1f, "PlaySpitPS").AddEvent(3f, "EatGnome")
+            .AddEvent(5f, "SpitBomb"));
         Add<BlobController>(s, ("spitPS", Particles(s, "Spit")), ("_bombGO", Pic(s, "Bomb", false)));
     }
 
@@ -182,6 +203,14 @@ public static partial class GameScenes
         GameObject go = Pic(parent, name, active);
         go.transform.localPosition = at;
         return With(go, new[] { typeof(BoxCollider2D) }.Concat(components).ToArray());
+    }
+
+    /// <summary>
+    /// An item lying in the room, found by a tap.
+    /// </summary>
+    private static void Lying(Transform r, ItemCodeName code, Vector2 at)
+    {
+        Add<WeaponHiddenObject>(Toy(r, code.ToString(), at), ("_itemCodeName", code));
     }
 
     /// <summary>

@@ -158,8 +158,8 @@ public static partial class GameScenes
         RoomInfoManager roomInfoManager = Add<RoomInfoManager>(hub, ("rooms", new[]
         {
             RoomEntry(RoomCodeName.ROOM_1, "Bunny Room", "Room1", true, 0, new[] { Bunnies[0], Bunnies[1] }, ItemCodeName.BAT, ItemCodeName.FEATHER),
-            RoomEntry(RoomCodeName.ROOM_2, "Garden", "Room2", false, 50, new[] { Bunnies[2] }, ItemCodeName.SHOVEL, ItemCodeName.WATER_GUN, ItemCodeName.BOMB),
-            RoomEntry(RoomCodeName.ROOM_3, "Attic", "Room3", false, 100, new[] { Bunnies[3] }, atticItems),
+            RoomEntry(RoomCodeName.ROOM_2, "Garden", "Room2", false, 50, new[] { Bunnies[2] }, ItemCodeName.SHOVEL, ItemCodeName.WATER_GUN),
+            RoomEntry(RoomCodeName.ROOM_3, "Attic", "Room3", false, 100, new[] { Bunnies[3] }, [.. atticItems, ItemCodeName.BOMB]),
             RoomEntry(RoomCodeName.ROOM_4, "Cellar", null, false, 0, new Bunny[0])
         }));
         UserInput userInput = hub.AddComponent<UserInput>();
@@ -182,16 +182,23 @@ public static partial class GameScenes
             ("sfxAudioClips", Clips(AudioManager.BOX_HIT, AudioManager.PAIN_LINES, AtticClips, new[] { AudioManager.BUNNY_EXPLOSION, AudioManager.EGG_CRACK,
                 AudioManager.EGG_CRACKING, AudioManager.NEW_BUNNY, AudioManager.PICKUP_HEARTS, AudioManager.PICKUP_FEET, AudioManager.CLICK,
                 AudioManager.CHOIR_SOUND, AudioManager.BACKPACK, AudioManager.BOMB, AudioManager.MAP_SWIPE, AudioManager.CHAIN_UNLOCKING,
-                AudioManager.BUTTON_PRESS, AudioManager.CAMERA_FLASH })),
+                AudioManager.BUTTON_PRESS, AudioManager.CAMERA_FLASH, AudioManager.MAJOR_A, AudioManager.MAJOR_B, AudioManager.MAJOR_C,
+                AudioManager.MAJOR_D, AudioManager.MAJOR_E, AudioManager.MAJOR_F, AudioManager.MAJOR_G, AudioManager.SWORD, AudioManager.GROWL,
+                AudioManager.DOOR_KNOCK, AudioManager.ITEM_BREAK, AudioManager.LIGHTBULB_BREAKING, AudioManager.DIG, AudioManager.VOICE_MYHAND,
+                AudioManager.VOICE_MYBABY, AudioManager.VOICE_NOOOO, AudioManager.VOICE_OUCHNOFAIR, AudioManager.TASER_SHOCK,
+                AudioManager.BALOON_POP, AudioManager.BUBBLE_BLOW, AudioManager.WOOD_SNAPPING })),
             ("musicAudioClips", Clips(new[] { AudioManager.MUSIC_GAME, AudioManager.MUSIC_MAP })));
 
+        // The UI is drawn by the main camera, one unit in front of it; the HUD sits at its places on the screen.
         GameObject canvasGO = Root("Canvas", typeof(RectTransform), typeof(Canvas), typeof(GraphicRaycaster), typeof(Animator));
+        Set(canvasGO.GetComponent<Canvas>(), ("worldCamera", cameraGO.GetComponent<Camera>()), ("planeDistance", 1f));
         Transform ui = canvasGO.transform;
 
-        InfoPanels infoPanels = Add<InfoPanels>(Panel(ui, "InfoPanels"), ("feetText", Text(ui, "Feet")), ("feetNotification", Notice(ui, "FeetNotice")),
-            ("heartsText", Text(ui, "Hearts")), ("heartsNotification", Notice(ui, "HeartsNotice")));
+        InfoPanels infoPanels = Add<InfoPanels>(Panel(ui, "InfoPanels"), ("feetText", At(Text(ui, "Feet"), -380f, 880f)),
+            ("feetNotification", At(Notice(ui, "FeetNotice"), -380f, 800f)), ("heartsText", At(Text(ui, "Hearts"), 380f, 880f)),
+            ("heartsNotification", At(Notice(ui, "HeartsNotice"), 380f, 800f)));
         UIController uiController = Add<UIController>(canvasGO, ("_anim", canvasGO.GetComponent<Animator>()), ("_infoPanels", infoPanels));
-        MapButton = OpenMapButton(ui, uiController);
+        MapButton = At(OpenMapButton(ui, uiController), -420f, -840f);
 
         GameObject bunnyCameraGO = Root("BunnyCamera", typeof(Camera));
         bunnyCameraGO.transform.position = new Vector3(0f, 40f, 0f);
@@ -201,7 +208,11 @@ public static partial class GameScenes
             ("panel", CollectionPanel(ui)), ("infoPopupDialog", BunnyInfo(ui, bunnyCamera)), ("backpackEggGO", Panel(ui, "BackpackEgg")));
 
         WeaponsController weaponsController = Weapons(ui);
-        BackpackButton = OpenItemsButton(ui, weaponsController);
+        BackpackButton = At(OpenItemsButton(ui, weaponsController), 420f, -840f);
+        // The map hides the room's map and items buttons; a room shows them again.
+        Animator uiAnimator = canvasGO.GetComponent<Animator>();
+        uiAnimator.AddState(new AnimationClip("Map", 0.3f).SetActive(0f, "MapButton", false).SetActive(0f, "BackpackButton", false), "inMap", true);
+        uiAnimator.AddState(new AnimationClip("Room", 0.3f).SetActive(0f, "MapButton", true).SetActive(0f, "BackpackButton", true), "inMap", false);
         RoomInfoController roomInfoController = Objectives(ui);
 
         GameObject egg = Root("Egg", typeof(CircleCollider2D));
@@ -216,13 +227,16 @@ public static partial class GameScenes
         Egg = Add<EggInteraction>(egg, ("steps", Records(typeof(EggInteraction), "CrackStep", steps)), ("eggGO", eggGO), ("eggPiecesGO", pieces),
             ("explosionPS", Child(egg.transform, "Explosion", typeof(ParticleSystem)).GetComponent<ParticleSystem>()));
 
-        BunnyExplosion bunnyExplosion = Root("BunnyExplosion", typeof(ParticleSystem), typeof(BunnyExplosion)).GetComponent<BunnyExplosion>();
+        GameObject explosion = Root("BunnyExplosion", typeof(ParticleSystem), typeof(BunnyExplosion), typeof(Animator));
+        Anim(explosion).AddState(new AnimationClip("Burst", 1f).AddEvent(1f, "AnimationEnded"));
+        BunnyExplosion bunnyExplosion = explosion.GetComponent<BunnyExplosion>();
 
         Set(Game, ("bunnies", Bunnies), ("items", Items), ("roomInfoManager", roomInfoManager), ("roomsLockedData", roomsData),
             ("itemsLockedData", itemsData), ("bunniesData", bunniesData), ("gameDataSerializer", gameData),
             ("userInput", userInput), ("uiController", uiController), ("bunniesController", bunniesController),
             ("weaponsController", weaponsController), ("bunnywithShareController", Share(cameraGO, canvasGO)),
-            ("flyingFeetTargetTransform", Panel(ui, "FeetTarget").transform), ("flyingHeartsTargetTransform", Panel(ui, "HeartsTarget").transform),
+            ("flyingFeetTargetTransform", At(Panel(ui, "FeetTarget"), -480f, 880f).transform),
+            ("flyingHeartsTargetTransform", At(Panel(ui, "HeartsTarget"), 480f, 880f).transform),
             ("roomInfoController", roomInfoController), ("cameraFollow", cameraFollow), ("egg", Egg), ("bunnyExplosion", bunnyExplosion),
             ("heartPrefab", heartPrefab), ("feetPrefab", feetPrefab), ("secretParticlesPrefab", secretPrefab),
             ("heartsAtFirstLevel", 10), ("heartsPerLevel", 5), ("feetRewardPerLevel", 1), ("bunnyCostInFeet", 20), ("bunnyCostInFeetPerLevel", 10),
@@ -285,8 +299,8 @@ public static partial class GameScenes
 
     private static WeaponsController Weapons(Transform ui)
     {
-        GameObject backpack = Child(ui, "Backpack", typeof(RectTransform), typeof(Animator));
-        GameObject shootable = Child(ui, "CurrentShootable", typeof(RectTransform), typeof(Image));
+        GameObject backpack = At(Child(ui, "Backpack", typeof(RectTransform), typeof(Animator)), 420f, -840f);
+        GameObject shootable = At(Child(ui, "CurrentShootable", typeof(RectTransform), typeof(Image)), 260f, -840f);
 
         WeaponsPanel panel = Dialog<WeaponsPanel>(ui, "WeaponsPanel");
         ItemInfoController info = Dialog<ItemInfoController>(ui, "ItemInfoPopup");
@@ -309,7 +323,8 @@ public static partial class GameScenes
         p = newItem.transform;
         Button close = Btn(p, "Close");
         close.onClick.AddListener(newItem.Hide);
-        newItem.gameObject.AddComponent<Animator>();
+        // Its "show" brings out the item's name, then the close button.
+        newItem.gameObject.AddComponent<Animator>().AddState(new AnimationClip("Show", 0.3f).SetActive(0f, "Name", true).SetActive(0.3f, "Close", true), "show");
         Set(newItem, ("itemNameText", Text(p, "Name")), ("itemImage", Img(p, "Image")), ("closeButton", close), ("closeButtonText", Text(close.transform, "Label")),
             ("anim", newItem.GetComponent<Animator>()), ("smokeExplosionPS", Child(p, "Smoke", typeof(ParticleSystem)).GetComponent<ParticleSystem>()),
             ("glowGO", Panel(p, "Glow")));
@@ -357,6 +372,9 @@ public static partial class GameScenes
             ("ceiling", Wall(r, "Ceiling")), ("background", Child(r, "Background", typeof(SpriteRenderer)).transform));
         Floor = limits.floor.GetComponent<Collider2D>();
         BuildTouchToys(r);
+        spot = 0;
+        if (sceneName == "Room1") Lying(r, ItemCodeName.FEATHER, new Vector2(-4f, 10f));
+        if (sceneName == "Room2") BuildGarden(r);
         if (sceneName == "Room3") BuildAttic(r);
         Room = Add<Room>(roomGO, ("musicName", AudioManager.MUSIC_GAME), ("limits", limits), ("defaultPosition", new Vector2(0f, -5f)),
             ("cameraSize", 10f), ("topY", 12f), ("botY", -12f), ("rightX", 10f), ("leftX", -10f));
@@ -449,6 +467,21 @@ public static partial class GameScenes
             array.SetValue(Set(Activator.CreateInstance(type, true), elements[i]), i);
         }
         return array;
+    }
+
+    /// <summary>
+    /// Places a UI object at a point of the screen, in pixels from its centre.
+    /// </summary>
+    private static GameObject At(GameObject go, float x, float y)
+    {
+        ((RectTransform)go.transform).anchoredPosition = new Vector2(x, y);
+        return go;
+    }
+
+    private static T At<T>(T c, float x, float y) where T : Component
+    {
+        At(c.gameObject, x, y);
+        return c;
     }
 
     private static GameObject Panel(Transform parent, string name)

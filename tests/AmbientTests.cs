@@ -71,9 +71,11 @@ public class AmbientTests : EngineTest
         GameObject go = Inactive("DialogBox");
         TMP_Text text = Child<TextMeshProUGUI>(go);
         Animator anim = go.AddComponent<Animator>();
+        anim.AddState(new AnimationClip("Hide", 0.3f).AddEvent(0.3f, "AfterHide"), "hide");
         DialogBox box = Make<DialogBox>(go, "followSpeed", 5f, "text", text, "anim", anim);
         go.SetActive(true);
-        Engine.Frame();
+        Engine.Run(0.4f);
+        Assert.False(go.activeSelf);
         Transform bunny = new GameObject("Bunny").transform;
         box.Show(bunny, "Ouch!", 1f);
         Assert.Equal(new Vector3(0, 3, 0), go.transform.position);
@@ -86,7 +88,8 @@ public class AmbientTests : EngineTest
 
         Engine.Run(0.6f);
         Assert.Equal(new[] { "hide", "hide" }, anim.Triggers);
-        box.AfterHide();
+        Assert.True(go.activeSelf);
+        Engine.Run(0.3f);
         Assert.False(go.activeSelf);
     }
 

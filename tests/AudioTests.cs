@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.Audio;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 public class AudioTests : EngineTest
@@ -71,7 +72,13 @@ public class AudioTests : EngineTest
         audio.PlaySFXClip(AudioManager.CLICK);
         Engine.Run(0.15f);
         audio.PlaySFXClip(AudioManager.BOMB);
+        // A room loaded beside the main scene does not restart the clock the repeats are timed by.
+        Engine.Run(0.3f);
+        Engine.RegisterScene("Room", () => { });
+        SceneManager.LoadSceneAsync("Room", LoadSceneMode.Additive);
+        Engine.Frame();
+        audio.PlaySFXClip(AudioManager.BOMB);
 
-        Assert.Equal(new[] { "bomb", "click", "bomb" }, sfx.OneShots.ConvertAll(s => s.clip.name));
+        Assert.Equal(new[] { "bomb", "click", "bomb", "bomb" }, sfx.OneShots.ConvertAll(s => s.clip.name));
     }
 }

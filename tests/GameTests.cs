@@ -83,6 +83,13 @@ public class GameTests : EngineTest
         Assert.Equal(EggInteraction.EggFinalPosition, egg.transform.position);
         Tap(egg.transform.position);
         Assert.True(crack.activeSelf);
+
+        // The next egg, from a finished bunny, waits for its landing too.
+        Bunny bunny = Hatch();
+        Fall(bunny, game.GetTotalHeartsFromBunny(bunny) * 100f);
+        CollectHearts();
+        Tap(egg.transform.position);
+        Assert.False(crack.activeSelf);
     }
 
     [Fact]
@@ -116,10 +123,11 @@ public class GameTests : EngineTest
         Fall(bunny, game.GetTotalHeartsFromBunny(bunny) * 100f);
         CollectHearts();
         Assert.False(bunny);
-        Assert.True(Object.FindObjectOfType<BunnyExplosion>().gameObject.activeSelf);
+        BunnyExplosion explosion = Object.FindObjectOfType<BunnyExplosion>();
+        Assert.True(explosion.gameObject.activeSelf);
         Assert.Equal(0, game.bunniesData.GetHearts(bunny));
         Engine.Run(1.5f);
-        Assert.Equal(reward, Data.feet);
+        Assert.Equal((reward, false), (Data.feet, explosion.gameObject.activeSelf));
 
         CrackEgg();
         Bunny found = game.GetBunnyPrefabWithCodeName(Data.currentBunnyCodeName);
@@ -156,6 +164,11 @@ public class GameTests : EngineTest
         Bunny bunny = Hatch();
         int reward = game.GetFeetRewardFromBunny(bunny);
         game.ChangeFeet(100);
+        Click(game.uiController, "EggSpeedupButton");
+        Engine.Run(0.3f);
+        Click(GameScenes.Speedup, "Close");
+        Engine.Run(0.3f);
+        Assert.Equal((false, 100), (GameScenes.Speedup.gameObject.activeSelf, Data.feet));
         Click(game.uiController, "EggSpeedupButton");
         Engine.Run(0.3f);
         Click(GameScenes.Speedup, "HalfAnHour");
@@ -216,7 +229,7 @@ public class GameTests : EngineTest
         foreach (string button in new[] { "ResetItems", "ResetBunnies", "ResetRooms", "ResetTutorial" }) Click(debug, button);
         Assert.False(game.itemsLockedData.IsUnlocked((int)ItemCodeName.FEATHER) || game.bunniesData.IsUnlocked(locked));
         Assert.False(game.roomsLockedData.IsUnlocked((int)RoomCodeName.ROOM_2));
-        Assert.Equal((0, 0, false), (game.bunniesData.GetLevel(locked), Data.tutorialStep, Data.openedShop));
+        Assert.Equal((0, 1, 0, false), (game.bunniesData.GetLevel(locked), game.bunniesData.GetLevel(GameScenes.Bunnies[0]), Data.tutorialStep, Data.openedShop));
         Assert.True(Application.QuitCalled);
     }
 

@@ -52,7 +52,7 @@ public class ItemsTests : EngineTest
         Engine.Run(0.5f);
         Assert.True(panel.IsShown());
         Assert.Equal("1/" + game.items.Length, Named<TMP_Text>(panel, "Found").text);
-        Assert.Equal(new[] { "Bunny Room:2", "Garden:3" }, panel.GetComponentsInChildren<RoomItemGroup>(true).Take(2)
+        Assert.Equal(new[] { "Bunny Room:2", "Garden:2" }, panel.GetComponentsInChildren<RoomItemGroup>(true).Take(2)
             .Select(g => g.roomNameText.text + ":" + g.GetComponentsInChildren<WeaponListItem>(true).Length));
         WeaponListItem Slot(string name) => panel.GetComponentsInChildren<WeaponListItem>(true).First(s => s.item.name == name);
 
@@ -82,21 +82,39 @@ public class ItemsTests : EngineTest
         Assert.Empty(Object.FindObjectsOfType<Weapon>());
     }
 
+    /// <summary>Presses at a world point and drags to a point of the screen for a second.</summary>
+    private static void Drag(Vector3 from, Vector3 toScreen)
+    {
+        Press(from);
+        Engine.SetMouse(true, toScreen);
+        Engine.Run(1f);
+    }
+
     [Fact]
-    public void DroppedItemIsSwungAndPutAwayInTheBackpack()
+    public void DroppedItemIsSwungAndPutAwayAtTheBackpackOnScreen()
     {
         Weapon feather = Use(ItemCodeName.FEATHER);
         Animator backpack = Named<Animator>(game.weaponsController, "Backpack");
-        Vector2 start = feather.transform.position, bag = game.weaponsController.PutAwayItemPosition();
+        Vector3 bagOnScreen = Camera.main.WorldToScreenPoint(game.weaponsController.PutAwayItemPosition());
 
-        Press(start);
+        // Let go in the middle of the room, it stays.
+        Drag(feather.transform.position, Camera.main.WorldToScreenPoint(Vector3.zero));
         Assert.True(backpack.Bools["open"]);
-        Engine.SetMouse(true, Camera.main.WorldToScreenPoint(bag));
-        Engine.Run(1f);
-        Assert.True(Vector2.Distance(feather.transform.position, bag) < 0.5f);
-        Assert.True(backpack.Bools["near"]);
-        Release(bag);
+        Engine.SetMouse(false, Camera.main.WorldToScreenPoint(Vector3.zero));
+        Engine.Frame();
+        Assert.True(game.currentWeapon == feather && Vector2.Distance(feather.transform.position, Vector2.zero) < 0.5f);
 
+        // After a pan the backpack is where it was on the screen.
+        Drag(new Vector3(4f, 8f, 0f), Camera.main.WorldToScreenPoint(new Vector3(2f, 8f, 0f)));
+        Release(new Vector3(2f, 8f, 0f));
+        Assert.True(Camera.main.transform.position.x > 1f);
+        Assert.True(Vector2.Distance(bagOnScreen, Camera.main.WorldToScreenPoint(game.weaponsController.PutAwayItemPosition())) < 1f);
+
+        Drag(feather.transform.position, bagOnScreen);
+        Assert.True(Vector2.Distance(Camera.main.WorldToScreenPoint(feather.transform.position), bagOnScreen) < 50f);
+        Assert.True(backpack.Bools["near"]);
+        Engine.SetMouse(false, bagOnScreen);
+        Engine.Frame();
         Assert.True(game.currentWeapon == null && feather == null);
         Assert.False(backpack.Bools["open"]);
     }

@@ -34,6 +34,7 @@ public class MapTests : EngineTest
         Assert.Equal(AudioManager.MUSIC_MAP, Music());
         Assert.Equal("1/2", GameScenes.MapBunnies.text);
         Assert.True(Shown(GameScenes.MapEnter));
+        Assert.False(Shown(GameScenes.MapButton) || Shown(GameScenes.BackpackButton));
 
         Click(GameScenes.MapNext);
         Assert.Equal(1, Singleton<PlayerPrefManager>.Instance.GetCurrentMapPage());
@@ -60,6 +61,7 @@ public class MapTests : EngineTest
         Assert.Equal("Room2", game.currentSceneReferences.sceneName);
         Assert.Same(GameScenes.Room, game.currentRoom);
         Assert.Equal(AudioManager.MUSIC_GAME, Music());
+        Assert.True(Shown(GameScenes.MapButton) && Shown(GameScenes.BackpackButton));
 
         Click(GameScenes.MapButton);
         Assert.Equal(new[] { "Main", "Map" }, Engine.LoadedScenes);

@@ -57,6 +57,8 @@ public class PanelsTests : EngineTest
         Assert.False(info.IsShown() || panel.IsShown());
         Click(GameScenes.NewBunnyCloseButton);
         Assert.Equal("2/4", Label(panel, "Found"));
+        // The bought bunny takes the place of the egg that waited in the room.
+        Assert.Equal((BunnyCodeName.BUNNY_2, false), (game.currentBunny.codeName, GameScenes.Egg.gameObject.activeSelf));
 
         Click(GameScenes.BunniesButton);
         Assert.False(Shown(GameScenes.BunniesTutorialClose));
@@ -75,6 +77,50 @@ public class PanelsTests : EngineTest
         Click(GameScenes.RoomLockedMap);
         Assert.Equal(new[] { "Main", "Map" }, Engine.LoadedScenes);
         Assert.False(info.IsShown() || panel.IsShown());
+    }
+
+    /// <summary>Closes the dialog by its own close button, which has to be in sight.</summary>
+    private static void Close(PopupDialog dialog)
+    {
+        Click(dialog.transform.Cast<Transform>().First(t => t.name == "Close").GetComponent<Button>());
+        Assert.False(dialog.IsShown() || Shown(dialog));
+    }
+
+    [Fact]
+    public void EveryPopupOpenedByItsButtonClosesByAVisibleButton()
+    {
+        GameController game = StartGame();
+        PopupDialog Dialog(string name) => game.uiController.GetComponentsInChildren<PopupDialog>(true).First(d => d.name == name);
+        Click(GameScenes.SettingsButton);
+        Click(GameScenes.CreditsButton);
+        Close(Dialog("CreditsPopup"));
+        Close(GameScenes.Settings);
+
+        Click(GameScenes.ShopButton);
+        Close(GameScenes.ShopTutorial);
+        Close(GameScenes.Shop);
+        Assert.False(game.uiController.GetComponent<Animator>().Bools["inShop"]);
+
+        BunnyCollectionPanel bunnies = game.bunniesController.panel;
+        Click(GameScenes.BunniesButton);
+        Close(Dialog("Tutorial"));
+        Click(bunnies.GetComponentsInChildren<BunnyListItem>()[2].GetComponent<Button>());
+        Click(GameScenes.RoomLockedButton);
+        Close(Dialog("RoomLockedPopup"));
+        Close(game.bunniesController.infoPopupDialog);
+        Close(bunnies);
+
+        Click(GameScenes.ObjectivesButton);
+        Close(Dialog("RoomInfoPopup"));
+
+        WeaponsPanel items = Named<WeaponsPanel>(game.uiController, "WeaponsPanel");
+        Click(GameScenes.BackpackButton);
+        Close(items.GetComponentsInChildren<PopupDialog>().Last());
+        Click(items.GetComponentsInChildren<WeaponListItem>().First(i => i.item.codeName == ItemCodeName.FEATHER).GetComponent<Button>());
+        Click(Button(game.weaponsController.itemInfoController, "Locked"));
+        Close(Dialog("ItemLockedPopup"));
+        Close(game.weaponsController.itemInfoController);
+        Close(items);
     }
 
     private static string[] Objectives()

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using TMPro;
 using UnityEngine;
@@ -14,18 +15,16 @@ public class SecretsTests : EngineTest
 
     public SecretsTests()
     {
-        game = EnterAttic();
+        game = StartGame();
     }
 
-    /// <summary>Starts the game and goes on to the attic, as the map's room button does.</summary>
-    private static GameController EnterAttic()
+    /// <summary>Leaves the room for another, as the map's room button does.</summary>
+    private void Enter(string room)
     {
-        GameController game = StartGame();
-        SceneManager.UnloadSceneAsync("Room1");
+        SceneManager.UnloadSceneAsync(game.currentSceneReferences.sceneName);
         game.CloseCurrentRoom();
-        SceneManager.LoadSceneAsync("Room3", LoadSceneMode.Additive);
+        SceneManager.LoadSceneAsync(room, LoadSceneMode.Additive);
         Engine.Run(0.5f);
-        return game;
     }
 
     private static T Find<T>() where T : Component => Object.FindObjectOfType<T>();
@@ -51,74 +50,117 @@ public class SecretsTests : EngineTest
     private static bool SparkleAt(Component thing) =>
         Object.FindObjectsOfType<SecretParticleSystem>().Any(p => Vector2.Distance(p.transform.position, thing.transform.position) < 2f);
 
-    [Fact]
-    public void EachSecretIsFoundAsItsScriptSaysAndGivesUpItsItem()
+    /// <summary>Waits for the item popup's reveal and closes it by its button, which shows only then.</summary>
+    private void ClosePopup()
     {
         ItemAnimation popup = game.weaponsController.GetNewItemAnimationPopup();
-        (Type script, Action<Component> find, Code? item, bool sparkle)[] secrets =
-        {
-            (typeof(InteractionHiddenBlobTongue), s => Hit(s, Code.ULTIMATE_SWORD), Code.BLOB_TONGUE, false),
-            (typeof(InteractionHiddenEyeballGun), s => Hit(s, Code.ULTIMATE_SWORD), Code.EYEBALL_GUN, false),
-            (typeof(InteractionHiddenThrowingStar), s =>
-            {
-                LetterInteraction[] letters = s.GetComponentsInChildren<LetterInteraction>();
-                foreach (int id in new[] { 0, 1, 2, 6, 0, 1, 2, 2, 6 }) Tap(letters[id].transform.position);
-            }, Code.THROWING_STAR, true),
-            (typeof(InteractionHiddenBomb), s => Hit(s, Code.THROWING_STAR), Code.BOMB, true),
-            (typeof(InteractionHiddenFreezeGun), s =>
-            {
-                Hit(s, Code.LIGHTER, 0, 3.1f);
-                ((InteractionHiddenFreezeGun)s).SpitUp();
-            }, Code.FREEZE_GUN, false),
-            (typeof(InteractionHiddenTaser), s => Hit(s, Code.SPIKED_CLUB), Code.TASER, true),
-            (typeof(InteractionHiddenShotgun), s => Hit(s, Code.TASER, 1, 1.1f), Code.SHOTGUN, false),
-            (typeof(InteractionHiddenSissors), s => Hit(s, Code.CANE, 2), Code.SISSORS, true),
-            (typeof(InteractionHiddenWaterGun), s => Hit(s, Code.FEATHER, 0, 1.6f), Code.WATER_GUN, true),
-            (typeof(InteractionHiddenTattooGun), s => Hit(s, Code.WATER_GUN), Code.TATTOO_GUN, true),
-            (typeof(InteractionHiddenZombiePunchingGun), s => Hit(s, Code.SHOVEL), Code.ZOMBIE_PUNCHING_GUN, true),
-            (typeof(InteractionHiddenGnome), s => Hit(s, Code.ZOMBIE_PUNCHING_GUN, 3), Code.GNOME, true),
-            (typeof(InteractionHiddenPartyHat), s =>
-            {
-                for (int i = 0; i < 5; i++) Tap(s.transform.position);
-                Assert.Equal((RigidbodyType2D.Dynamic, true), (s.GetComponentInChildren<Rigidbody2D>().bodyType, s.GetComponent<Animator>().Bools["laughing"]));
-            }, null, false),
-            (typeof(InteractionHiddenUmbrella), s =>
-            {
-                Tap(s.transform.position);
-                Assert.True(Physics2D.GetIgnoreCollision(s.GetComponent<Collider2D>(), s.GetComponentsInChildren<Collider2D>()[1]));
-            }, null, false),
-            (typeof(InteractionHiddenDeadRat), s =>
-            {
-                Hit(s, Code.BOMB);
-                Assert.Equal("enter", s.GetComponentInChildren<RatMotherAnimation>().GetComponent<Animator>().Triggers.Single());
-            }, Code.DEAD_RAT, true)
-        };
+        Button close = Named(popup, "Close").GetComponent<Button>();
+        Assert.False(close.gameObject.activeInHierarchy || Named(popup, "Name").activeSelf);
+        Engine.Run(1.5f);
+        Assert.True(close.gameObject.activeInHierarchy && Named(popup, "Name").activeSelf);
+        close.onClick.Invoke();
+        Engine.Run(0.5f);
+    }
 
-        foreach ((Type script, Action<Component> find, Code? item, bool sparkle) in secrets)
+    /// <summary>Finds each secret as its script says; a tap before does nothing, a tap after
+    /// collects its item (a lying item is its own secret, found at once).</summary>
+    private void FindAll(params (Func<Component> secret, Action<Component> find, Code? item, bool sparkle)[] secrets)
+    {
+        ItemAnimation popup = game.weaponsController.GetNewItemAnimationPopup();
+        foreach ((Func<Component> which, Action<Component> find, Code? item, bool sparkle) in secrets)
         {
-            Component secret = (Component)Object.FindObjectOfType(script);
+            Component secret = which();
             Component collect = (Component)secret.GetComponentInChildren<WeaponHiddenObject>(true) ?? secret;
-            if (item != null)
+            string name = secret.GetType().Name + " " + item;
+            if (item != null && collect != secret)
             {
                 Tap(collect.transform.position);
-                Assert.False(game.itemsLockedData.IsUnlocked((int)item), script.Name);
+                Assert.False(game.itemsLockedData.IsUnlocked((int)item), name);
             }
 
             find(secret);
             Engine.Run(0.5f);
-            Assert.True(sparkle == SparkleAt(secret), script.Name);
+            Assert.True(sparkle == SparkleAt(secret), name);
             if (item == null) continue;
 
             Tap(collect.transform.position);
-            Assert.True(game.itemsLockedData.IsUnlocked((int)item) && popup.IsShown(), script.Name);
-            popup.GetComponentInChildren<Button>(true).onClick.Invoke();
-            Engine.Run(0.5f);
+            Assert.True(game.itemsLockedData.IsUnlocked((int)item) && popup.IsShown(), name);
+            ClosePopup();
         }
+    }
+
+    private static (Func<Component>, Action<Component>, Code?, bool) Lying(Code item) =>
+        (() => Object.FindObjectsOfType<WeaponHiddenObject>().First(o => o.name == item.ToString()), s => { }, item, false);
+
+    private static (Func<Component>, Action<Component>, Code?, bool) Secret<T>(Action<Component> find, Code? item, bool sparkle) where T : Component =>
+        (() => Find<T>(), find, item, sparkle);
+
+    [Fact]
+    public void FromANewGameEveryItemIsFoundThroughTheRoomsAsItsScriptSays()
+    {
+        TextWriter console = Console.Out;
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
+        try
+        {
+            FindAll(Lying(Code.FEATHER));
+            Enter("Room2");
+            FindAll(Lying(Code.SHOVEL), Secret<InteractionHiddenWaterGun>(s =>
+            {
+                Hit(s, Code.FEATHER, 0, 1.6f);
+                Engine.Run(0.6f);
+                Assert.True(Named(s, "WaterGun").activeSelf && !s.GetComponentsInChildren<Animator>(true).Last().gameObject.activeSelf);
+            }, Code.WATER_GUN, true));
+            Enter("Room3");
+            FindAtticSecrets();
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        Assert.All(game.items, item => Assert.True(game.itemsLockedData.IsUnlocked((int)item.codeName, item.unlockByDefault), item.name));
+        Assert.DoesNotContain("Could not find", log.ToString());
+    }
+
+    private void FindAtticSecrets()
+    {
+        FindAll(Lying(Code.CANE), Lying(Code.LIGHTER), Lying(Code.SPIKED_CLUB), Lying(Code.ULTIMATE_SWORD),
+            Secret<InteractionHiddenBlobTongue>(s => Hit(s, Code.ULTIMATE_SWORD), Code.BLOB_TONGUE, false),
+            Secret<InteractionHiddenEyeballGun>(s => Hit(s, Code.ULTIMATE_SWORD), Code.EYEBALL_GUN, false),
+            Secret<InteractionHiddenThrowingStar>(s =>
+            {
+                LetterInteraction[] letters = s.GetComponentsInChildren<LetterInteraction>();
+                foreach (int id in new[] { 0, 1, 2, 6, 0, 1, 2, 2, 6 }) Tap(letters[id].transform.position);
+            }, Code.THROWING_STAR, true),
+            Secret<InteractionHiddenBomb>(s => Hit(s, Code.THROWING_STAR), Code.BOMB, true),
+            Secret<InteractionHiddenFreezeGun>(s => Hit(s, Code.LIGHTER, 0, 3.1f), Code.FREEZE_GUN, false),
+            Secret<InteractionHiddenTaser>(s => Hit(s, Code.SPIKED_CLUB), Code.TASER, true),
+            Secret<InteractionHiddenShotgun>(s => Hit(s, Code.TASER, 1, 1.1f), Code.SHOTGUN, false),
+            Secret<InteractionHiddenSissors>(s => Hit(s, Code.CANE, 2), Code.SISSORS, true),
+            Secret<InteractionHiddenTattooGun>(s => Hit(s, Code.WATER_GUN), Code.TATTOO_GUN, true),
+            Secret<InteractionHiddenZombiePunchingGun>(s => Hit(s, Code.SHOVEL), Code.ZOMBIE_PUNCHING_GUN, true),
+            Secret<InteractionHiddenGnome>(s => Hit(s, Code.ZOMBIE_PUNCHING_GUN, 3), Code.GNOME, true),
+            Secret<InteractionHiddenPartyHat>(s =>
+            {
+                for (int i = 0; i < 5; i++) Tap(s.transform.position);
+                Assert.Equal((RigidbodyType2D.Dynamic, true), (s.GetComponentInChildren<Rigidbody2D>().bodyType, s.GetComponent<Animator>().Bools["laughing"]));
+            }, null, false),
+            Secret<InteractionHiddenUmbrella>(s =>
+            {
+                Tap(s.transform.position);
+                Assert.True(Physics2D.GetIgnoreCollision(s.GetComponent<Collider2D>(), s.GetComponentsInChildren<Collider2D>()[1]));
+            }, null, false),
+            Secret<InteractionHiddenDeadRat>(s =>
+            {
+                Hit(s, Code.BOMB);
+                Assert.Equal("enter", s.GetComponentInChildren<RatMotherAnimation>().GetComponent<Animator>().Triggers.Single());
+            }, Code.DEAD_RAT, true));
     }
 
     [Fact]
     public void CollectingAFoundItemPlaysThePopupWhichHandsItOverOnClose()
     {
+        Enter("Room3");
         InteractionHiddenTaser lamp = Find<InteractionHiddenTaser>();
         Hit(lamp, Code.SPIKED_CLUB);
         SecretParticleSystem sparkle = Find<SecretParticleSystem>();
@@ -132,10 +174,8 @@ public class SecretsTests : EngineTest
         Assert.Equal(Color.white, ui.GetComponentsInChildren<WeaponListItem>(true).Single(i => i.item.codeName == Code.TASER).GetComponent<Image>().color);
         Assert.Contains(GameScenes.Audio.GetComponents<AudioSource>(), s => s.isPlaying && s.clip.name == AudioManager.CHOIR_SOUND);
 
-        Engine.Run(1.5f);
-        Assert.Equal("show", popup.GetComponent<Animator>().Triggers.Last());
-        popup.GetComponentInChildren<Button>(true).onClick.Invoke();
-        Engine.Run(0.5f);
+        ClosePopup();
+        Assert.Equal("show", popup.GetComponent<Animator>().Triggers.First());
         Assert.False(popup.IsShown());
         Assert.Equal((Code.TASER, lamp.transform.position), (game.currentWeapon.codeName, game.currentWeapon.transform.position));
         Engine.Run(3.5f);
@@ -145,6 +185,10 @@ public class SecretsTests : EngineTest
     [Fact]
     public void RoomToysAnswerTheirTapsAndItems()
     {
+        Hit(GameScenes.ZombieArm, Code.ZOMBIE_PUNCHING_GUN);
+        Assert.Equal(1, GameScenes.ZombieArm.GetComponentInChildren<ParticleSystem>().Emitted);
+        Enter("Room3");
+
         BeachBallInteraction ball = Find<BeachBallInteraction>();
         Transform mother = Named(ball, "Mother").transform;
         Hit(ball, Code.SISSORS);
@@ -159,9 +203,10 @@ public class SecretsTests : EngineTest
         Tap(head.transform.position);
         Assert.Contains(GameScenes.Audio.GetComponents<AudioSource>()[2].OneShots, s => s.clip.name == AudioManager.VOICE_NOTHANKYOU);
         Hit(head, Code.TASER);
-        head.FinishedHideAnimation();
-        Engine.Frame();
-        Assert.Equal(("hide", false), (head.GetComponent<Animator>().Triggers.Single(), head.GetComponent<Collider2D>().enabled));
+        Engine.Run(1f);
+        Assert.Equal(("hide", false, false), (head.GetComponent<Animator>().Triggers.Single(), head.GetComponent<Collider2D>().enabled, Named(head, "Head").activeSelf));
+        Assert.NotEqual(RigidbodyType2D.Dynamic, head.GetComponentInChildren<Rigidbody2D>().bodyType);
+        Engine.Run(0.6f);
         Assert.Equal((RigidbodyType2D.Dynamic, 4, (TurnOnTouch)null), (head.GetComponentInChildren<Rigidbody2D>().bodyType,
             head.GetComponentInChildren<Interactible>().GetComponent<SpriteRenderer>().sortingOrder, head.GetComponentInChildren<TurnOnTouch>()));
 
@@ -181,20 +226,22 @@ public class SecretsTests : EngineTest
         Hit(arm, Code.ZOMBIE_PUNCHING_GUN);
         Assert.Equal(1, arm.GetComponentInChildren<ParticleSystem>().Emitted);
 
+        // The blob's idle loop spits, eats a gnome and spits out the bomb once in six seconds.
         BlobController blob = Find<BlobController>();
-        blob.SpitBomb();
-        Assert.Equal((1, true), (blob.spitPS.PlayCount, Named(blob, "Bomb").activeSelf));
+        int spits = blob.spitPS.PlayCount;
+        Engine.Run(6f);
+        Assert.Equal(spits + 3, blob.spitPS.PlayCount);
 
+        // The rat mother enters on the crack's bomb: the camera shakes, then she speaks.
         RatMotherAnimation rat = Find<RatMotherAnimation>();
-        rat.ShowBubbleSpeech(1);
-        Assert.True(Named(rat, "Bubble").activeSelf);
-        Engine.Run(1.5f);
         Transform view = Camera.main.transform;
         Vector3 before = view.position;
-        rat.TriggerCameraShake();
-        Engine.Frame();
+        Hit(Find<InteractionHiddenDeadRat>(), Code.BOMB);
+        Engine.Run(0.6f);
         Assert.True(Vector3.Distance(before, view.position) > 0.01f);
-        Engine.Run(2f);
-        Assert.True(Vector3.Distance(before, view.position) < 0.01f);
+        Engine.Run(0.5f);
+        Assert.True(Named(rat, "Bubble").activeSelf);
+        Engine.Run(2.5f);
+        Assert.True(Vector3.Distance(before, view.position) < 0.01f && !Named(rat, "Bubble").activeSelf);
     }
 }
