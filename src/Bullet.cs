@@ -224,7 +224,7 @@ public class DestroyOnHit : MonoBehaviour
                 stickerCooldownTime += Time.deltaTime;
                 if(stickerCooldown  == -1 || stickerCooldownTime >= stickerCooldown)
                 {
-                    if (coll.collider.OverlapPoint(transform.position))
+                    if ((coll != null ? coll.collider : target.GetComponent<Collider2D>()).OverlapPoint(transform.position))
                     {
                         stickerCooldownTime = 0;
                         Sticker sticker = Instantiate(stickerPrefab);
@@ -247,7 +247,7 @@ public class DestroyOnHit : MonoBehaviour
 
             if (isPlayer)
             {
-                gameController.DamagePlayer(damage, coll.contacts[0].point, false);
+                gameController.DamagePlayer(damage, coll != null ? coll.contacts[0].point : (Vector2)transform.position, false);
 
                 if (forceHitOnAction != 0)
                 {
@@ -255,7 +255,7 @@ public class DestroyOnHit : MonoBehaviour
 
                     if (targetRB!=null)
                     {
-                        targetRB.AddForceAtPosition((target.transform.position - transform.position) * damage*50, targetRB.transform.InverseTransformPoint(transform.position));
+                        targetRB.AddForceAtPosition((target.transform.position - transform.position) * forceHitOnAction*50, targetRB.transform.InverseTransformPoint(transform.position));
                     }
                 }
             }

@@ -178,7 +178,7 @@ public class Bunny : MonoBehaviour {
 
             // A hop toward the target plus offset is applied only when the body is almost still,
             // with random strength between 100 and 200 per unit of distance.
-            if (spine.Body().angularVelocity < 0.1f )
+            if (Mathf.Abs(spine.Body().angularVelocity) < 0.1f )
             {
                 if ( spine.Body().velocity.magnitude < 0.1f )
                 {

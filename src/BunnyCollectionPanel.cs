@@ -134,11 +134,12 @@ public class BunnyCollectionPanel : PopupDialog
 
 		// do it iterating all bunnies
 		totalUnlocks = 0;
-		Bunny[] allBunnies = gameController.bunnies;
 		BunniesDataSerializer bunniesDataSerializer = gameController.bunniesData;
-		for (int i = 0; i < allBunnies.Length; i++)
+		for (int i = 0; i < listItems.Length; i++)
 		{
-			if (bunniesDataSerializer.IsUnlocked(allBunnies[i]))
+			// As when the list is built, a locked room's bunnies do not count.
+			RoomInfo room = listItems[i].room;
+			if (gameController.roomsLockedData.IsUnlocked((int)room.codeName, room.unlockedByDefault) && bunniesDataSerializer.IsUnlocked(listItems[i].bunny))
 				totalUnlocks++;
 		}
 

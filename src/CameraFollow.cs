@@ -32,7 +32,7 @@ public class CameraFollow : MonoBehaviour
     private float mDefaultCameraSize;
 
     private float mPinchReferenceCameraSize;
-    private float mPinchReferencePointsDistance;
+    private float mPinchReferencePointsDistance = -1;
     private float currentMaxX;
     private float currentMinX;
     private float currentMaxY;

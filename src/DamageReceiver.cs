@@ -14,7 +14,7 @@ public class DamageReceiver : MonoBehaviour
 
     private GameController gameController;
 
-    private Vector2 targetScale;
+    private Vector3 targetScale;
     
     [SerializeField]
     private bool isRubberLike;
@@ -49,7 +49,7 @@ public class DamageReceiver : MonoBehaviour
             velocity = coll.relativeVelocity;
             // Each axis shrinks by the impact speed on that axis but never below 40% of the
             // original scale.
-            targetScale = new Vector2(Mathf.Clamp(originalScale.x - Mathf.Abs(velocity.x), originalScale.x*0.4f, originalScale.x), Mathf.Clamp(originalScale.y - Mathf.Abs(velocity.y), originalScale.y * 0.4f, originalScale.y));
+            targetScale = new Vector3(Mathf.Clamp(originalScale.x - Mathf.Abs(velocity.x), originalScale.x*0.4f, originalScale.x), Mathf.Clamp(originalScale.y - Mathf.Abs(velocity.y), originalScale.y * 0.4f, originalScale.y), originalScale.z);
         }
     }
 

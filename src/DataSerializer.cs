@@ -52,8 +52,14 @@ public class DataSerializer<T> : MonoBehaviour
     {
         IFormatter formatter = new BinaryFormatter();
         Stream stream = new FileStream(fullPath, FileMode.Create, FileAccess.Write, FileShare.None);
-        formatter.Serialize(stream, data);
-        stream.Close();
+        try
+        {
+            formatter.Serialize(stream, data);
+        }
+        finally
+        {
+            stream.Close();
+        }
     }
 
     protected virtual string DataFileName()

@@ -28,7 +28,7 @@ public class EyeMovement : MonoBehaviour
 	{
 		if (target != null) 
 		{
-			Vector3 normalizedDistance = (target.position - transform.TransformPoint(transform.localPosition)).normalized * normalizeMultiplier;
+			Vector3 normalizedDistance = (target.position - transform.position).normalized * normalizeMultiplier;
 
 			normalizedDistance.z = 0;
 			transform.localPosition = originalPosition + normalizedDistance;

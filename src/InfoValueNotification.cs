@@ -21,6 +21,15 @@ public class InfoValueNotification : MonoBehaviour
         _addedText.gameObject.SetActive(false);
     }
 
+    private void OnEnable()
+    {
+        // Deactivation stops the timer while the text shows; it runs again from here.
+        if (waitCoroutine != null)
+        {
+            waitCoroutine = StartCoroutine(WaitAndHide());
+        }
+    }
+
     public void NotifyChange(int value, int total)
     {
         // no need to do coroutines if no value to display

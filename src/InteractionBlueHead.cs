@@ -43,7 +43,8 @@ public class InteractionBlueHead : Interaction
         if (playingVoiceLine || moving || hidden)
             return;
 
-        // This bob ping-pongs. The moving flag is cleared by the oncomplete callback.
+        // This bob ping-pongs once, up and back. The oncomplete callback stops it and clears the
+        // moving flag when the head is back at rest.
         iTween.MoveTo(blueHeadSpriteGO, iTween.Hash("position", defaultPosition + moveDelta, "looptype", iTween.LoopType.pingPong,
                                                     "time", 0.2f, "easetype", iTween.EaseType.linear,
                                                     "oncompletetarget", gameObject, "oncomplete", "FinishedMovingAnimation",
@@ -94,6 +95,10 @@ public class InteractionBlueHead : Interaction
 
     private void FinishedMovingAnimation()
     {
+        // Oncomplete comes at each end of the ping-pong; only back at rest is the bob over.
+        if (blueHeadSpriteGO.transform.localPosition != defaultPosition)
+            return;
+        iTween.Stop(blueHeadSpriteGO);
         moving = false;
     }
 }

@@ -53,10 +53,9 @@ public class InteractionHiddenFreezeGun : MonoBehaviour
         }
     }
 
-    void FixedUpdate()
+    void Update()
     {
-        // A button release is read in FixedUpdate, so a release that falls between physics steps
-        // may be missed.
+        // A button release is read every frame, so none falls between physics steps.
         if (mWaitForButtonUp && Input.GetMouseButtonUp(0))
         {
             mWaitForButtonUp = false;

@@ -120,6 +120,7 @@ public class ShareImageController : MonoBehaviour
         shareCamera.enabled = false;
 
         byte[] bytes = tex.EncodeToPNG();
+        Destroy(tex);
         File.WriteAllBytes(filePath, bytes);
 
         //wait for file to be saved, if it has been a while

@@ -105,7 +105,10 @@ public class WeaponsController : MonoBehaviour
 		_backpackAnim.SetBool("open", open);
 
 		if (!open)
+		{
 			_backpackAnim.SetBool("near", false);
+			isItemNear = false;
+		}
 	}
 
 	// item controlling

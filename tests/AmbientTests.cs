@@ -155,5 +155,13 @@ public class AmbientTests : EngineTest
         Assert.False(text.gameObject.activeSelf);
         notice.NotifyChange(-4, 11);
         Assert.Equal("-4", text.text);
+
+        // Turned off and on again while showing, the notice still hides in time and sums afresh.
+        go.SetActive(false);
+        go.SetActive(true);
+        Engine.Run(5.1f);
+        Assert.False(text.gameObject.activeSelf);
+        notice.NotifyChange(1, 12);
+        Assert.Equal("+1", text.text);
     }
 }

@@ -103,6 +103,10 @@ public class ItemsTests : EngineTest
         Engine.SetMouse(false, Camera.main.WorldToScreenPoint(Vector3.zero));
         Engine.Frame();
         Assert.True(game.currentWeapon == feather && Vector2.Distance(feather.transform.position, Vector2.zero) < 0.5f);
+        // Turned past half a turn, it keeps its angle.
+        feather.transform.rotation = Quaternion.Euler(0f, 0f, 200f);
+        Engine.Frame();
+        Assert.InRange(feather.transform.eulerAngles.z, 195f, 205f);
 
         // After a pan the backpack is where it was on the screen.
         Drag(new Vector3(4f, 8f, 0f), Camera.main.WorldToScreenPoint(new Vector3(2f, 8f, 0f)));
@@ -157,7 +161,15 @@ public class ItemsTests : EngineTest
         Assert.Single(spine.GetComponentsInChildren<Sticker>());
         Assert.Single(Object.FindObjectsOfType<HeartItem>());
 
-        DestroyOnHit hidden = Fire(aim, "sticky", false, "onHitAction", OnHitActionType.Hide);
+        // A trigger bullet hurts, sticks and leaves its splash on the bunny as well.
+        DestroyOnHit touched = Fire(aim, "hitType", HitType.Trigger);
+        touched.GetComponent<Collider2D>().isTrigger = true;
+        touched.transform.position = spine.transform.position;
+        Engine.Contact(touched.GetComponent<Collider2D>(), spine, ContactPhase.Enter);
+        Assert.Equal((spine.transform, 2, 2), (touched.transform.parent, spine.GetComponentsInChildren<Sticker>().Length,
+            Object.FindObjectsOfType<HeartItem>().Length));
+
+        DestroyOnHit hidden = Fire(aim, "hitType", HitType.Collision, "sticky", false, "onHitAction", OnHitActionType.Hide);
         Engine.Contact(hidden.GetComponent<Collider2D>(), GameScenes.Floor, ContactPhase.Enter);
         Assert.False(hidden.gameObject.activeSelf);
 

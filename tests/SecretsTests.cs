@@ -200,8 +200,13 @@ public class SecretsTests : EngineTest
         Assert.Equal(-18f, mother.localPosition.y, 3);
 
         InteractionBlueHead head = Find<InteractionBlueHead>();
+        Transform face = Named(head, "Head").transform;
+        Vector3 rest = face.localPosition;
         Tap(head.transform.position);
         Assert.Contains(GameScenes.Audio.GetComponents<AudioSource>()[2].OneShots, s => s.clip.name == AudioManager.VOICE_NOTHANKYOU);
+        // The dodge bobs up and back once, then the head rests.
+        Engine.Run(0.5f);
+        Assert.Equal(rest, face.localPosition);
         Hit(head, Code.TASER);
         Engine.Run(1f);
         Assert.Equal(("hide", false, false), (head.GetComponent<Animator>().Triggers.Single(), head.GetComponent<Collider2D>().enabled, Named(head, "Head").activeSelf));
