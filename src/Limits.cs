@@ -20,19 +20,19 @@ public class Limits : MonoBehaviour
     {
         // The vertical extent drives the floor and ceiling heights and the wall lengths. The
         // horizontal extent drives the wall positions and the floor and ceiling widths.
-        float xBorderWorldDist = VertExtent();
-        float yBorderWorldDist = HorzExtent();
+        float yBorderWorldDist = VertExtent();
+        float xBorderWorldDist = HorzExtent();
 
         // With an orthographic size of 10 the extent is 15, so the floor sits at y = -23.
-        floor.position      = new Vector2(0, -xBorderWorldDist - colliderHalfWidth);
-        floor.localScale    = new Vector2(yBorderWorldDist, 5);
-        ceiling.position    = new Vector2(0, xBorderWorldDist + colliderHalfWidth);
-        ceiling.localScale  = new Vector2(yBorderWorldDist, 5);
-        leftWall.position   = new Vector2(-yBorderWorldDist - colliderHalfWidth, 0);
-        leftWall.localScale = new Vector2(5, xBorderWorldDist);    
-        rightWall.position  = new Vector2(yBorderWorldDist + colliderHalfWidth, 0);
-        rightWall.localScale= new Vector2(5, xBorderWorldDist);
-        background.localScale   = new Vector2(yBorderWorldDist, xBorderWorldDist);
+        floor.position      = new Vector2(0, -yBorderWorldDist - colliderHalfWidth);
+        floor.localScale    = new Vector2(xBorderWorldDist, 5);
+        ceiling.position    = new Vector2(0, yBorderWorldDist + colliderHalfWidth);
+        ceiling.localScale  = new Vector2(xBorderWorldDist, 5);
+        leftWall.position   = new Vector2(-xBorderWorldDist - colliderHalfWidth, 0);
+        leftWall.localScale = new Vector2(5, yBorderWorldDist);    
+        rightWall.position  = new Vector2(xBorderWorldDist + colliderHalfWidth, 0);
+        rightWall.localScale= new Vector2(5, yBorderWorldDist);
+        background.localScale   = new Vector2(xBorderWorldDist, yBorderWorldDist);
     }
 
     /// <summary>
