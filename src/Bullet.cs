@@ -272,10 +272,10 @@ public class DestroyOnHit : MonoBehaviour
             playSound = playSoundFxOnDestroy;
             if (breakable)
             {
-                var exploder3dObject = Exploder2D.Utils.Exploder2DSingleton.Exploder2DInstance;
-                exploder3dObject.TargetFragments = UnityEngine.Random.Range(3, 6);
-                exploder3dObject.gameObject.transform.position = Exploder2D.Exploder2DUtils.GetCentroid(gameObject);
-                exploder3dObject.Explode();
+                var exploderObject = Exploder2D.Utils.Exploder2DSingleton.Exploder2DInstance;
+                exploderObject.TargetFragments = UnityEngine.Random.Range(3, 6);
+                exploderObject.gameObject.transform.position = Exploder2D.Exploder2DUtils.GetCentroid(gameObject);
+                exploderObject.Explode();
                 DestroySelf(false);
             }
             else

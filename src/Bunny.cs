@@ -35,7 +35,7 @@ public class Bunny : MonoBehaviour {
 
     private Transform followTransform;
     private float wanderTime = 3.0f;
-    private float wonderOffsetX;
+    private float wanderOffsetX;
 
     private bool lockDamageState;
 
@@ -92,7 +92,7 @@ public class Bunny : MonoBehaviour {
             // Every 1 to 5 seconds a new horizontal offset of up to 5 units either side is picked
             // around the followed x.
             wanderTime = Random.Range(1.0f, 5.0f);
-            wonderOffsetX = Random.Range(-5.0f, 5.0f);
+            wanderOffsetX = Random.Range(-5.0f, 5.0f);
         }
      }
 
@@ -182,7 +182,7 @@ public class Bunny : MonoBehaviour {
             {
                 if ( spine.Body().velocity.magnitude < 0.1f )
                 {
-                    spine.AddForce( Vector2.right * (followTransform.position.x - spine.transform.position.x + wonderOffsetX) * Random.Range(100.0f, 200.0f) + Vector2.up*500 );
+                    spine.AddForce( Vector2.right * (followTransform.position.x - spine.transform.position.x + wanderOffsetX) * Random.Range(100.0f, 200.0f) + Vector2.up*500 );
                 }
             }
         }

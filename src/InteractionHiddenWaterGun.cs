@@ -99,10 +99,10 @@ public class InteractionHiddenWaterGun : Interaction
         if (!playingGiggleSFX)
         {
             playingGiggleSFX = true;
-            AudioClip giggleGlip = audioManager.FindSFX(Random.value > 0.5f ? AudioManager.GIGGLE_1 : AudioManager.GIGGLE_2);
-            audioManager.PlaySFXClip(giggleGlip);
+            AudioClip giggleClip = audioManager.FindSFX(Random.value > 0.5f ? AudioManager.GIGGLE_1 : AudioManager.GIGGLE_2);
+            audioManager.PlaySFXClip(giggleClip);
             // The extra second spaces the giggles apart.
-            yield return new WaitForSeconds(giggleGlip.length + 1f);
+            yield return new WaitForSeconds(giggleClip.length + 1f);
             playingGiggleSFX = false;
         }
     }

@@ -25,7 +25,7 @@ public class LockedDataSerializer : DataSerializer<Dictionary<int, bool>>
         }
     } 
 
-    public bool IsUnlocked(int codeName, bool unlocked=false)
+    public bool IsUnlocked(int codeName, bool unlockedByDefault=false)
     {
         if (loadedData == null) return false;
 
@@ -34,12 +34,12 @@ public class LockedDataSerializer : DataSerializer<Dictionary<int, bool>>
             return loadedData[codeName];
         }
 
-        if (unlocked)
+        if (unlockedByDefault)
         {
-            loadedData.Add(codeName, unlocked);
+            loadedData.Add(codeName, unlockedByDefault);
         }
 
-        return unlocked;
+        return unlockedByDefault;
     }
 
     public void Unlock(int codeName, bool unlock=true)

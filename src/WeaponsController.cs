@@ -125,16 +125,16 @@ public class WeaponsController : MonoBehaviour
 	public void DraggingItem(Vector2 position)
 	{
 		// hot zone
-		float sqrDistance = Vector2.Distance(PutAwayItemPosition(), position);
+		float distance = Vector2.Distance(PutAwayItemPosition(), position);
 
 		// Each animator bool changes only when the item crosses the putAwayItemDistance threshold,
 		// not on every drag step.
-		if (!isItemNear && sqrDistance <= putAwayItemDistance)
+		if (!isItemNear && distance <= putAwayItemDistance)
 		{
 			isItemNear = true;
 			_backpackAnim.SetBool("near", true);
 		}
-		else if (isItemNear && sqrDistance > putAwayItemDistance)
+		else if (isItemNear && distance > putAwayItemDistance)
 		{
 			isItemNear = false;
 			_backpackAnim.SetBool("near", false);
