@@ -30,7 +30,7 @@ public class BunnyCamera : MonoBehaviour {
             TurnOff();
         }
 
-        Bunny bunny = (Bunny)Instantiate( bunnyPrefab );
+        Bunny bunny = Instantiate( bunnyPrefab );
         bunnyInstanceGO = bunny.gameObject;
 
         bunny.SetStaticForUI();

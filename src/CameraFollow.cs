@@ -45,7 +45,7 @@ public class CameraFollow : MonoBehaviour
 
     void Start()
     {
-        cameraRatio = (float)Screen.width / (float)Screen.height;
+        cameraRatio = (float)Screen.width / Screen.height;
         maxZoom = 10 / cameraRatio;
 
         if (gameController == null)

@@ -46,7 +46,6 @@ public class DamageReceiver : MonoBehaviour
 
         if (isRubberLike)
         {
-            velocity = coll.relativeVelocity;
             // Each axis shrinks by the impact speed on that axis but never below 40% of the
             // original scale.
             targetScale = new Vector3(Mathf.Clamp(originalScale.x - Mathf.Abs(velocity.x), originalScale.x*0.4f, originalScale.x), Mathf.Clamp(originalScale.y - Mathf.Abs(velocity.y), originalScale.y * 0.4f, originalScale.y), originalScale.z);

@@ -33,9 +33,7 @@ public class DataSerializer<T> : MonoBehaviour
             IFormatter formatter = new BinaryFormatter();
             stream = new FileStream(fullPath, FileMode.Open, FileAccess.Read, FileShare.Read);
 
-            T shopData = (T)formatter.Deserialize(stream);
-            
-            return shopData;
+            return (T)formatter.Deserialize(stream);
         }
         catch(Exception)
         {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using System;
 using UnityEngine.UI;
 using TMPro;
 
@@ -71,7 +70,7 @@ public class EggSpeedupPanel : PopupDialog
             _finishButton.gameObject.SetActive(true);
 
             float totalHearts = gameController.GetTotalHeartsFromBunny(gameController.currentBunny);
-            float currentProgress = (float)gameController.currentBunnyCollectedHearts / totalHearts;
+            float currentProgress = gameController.currentBunnyCollectedHearts / totalHearts;
             _heartsProgressBar.SetValue(currentProgress);
             _heartsText.text = string.Format("{0}/{1}", gameController.currentBunnyCollectedHearts, totalHearts);
 
@@ -117,9 +116,8 @@ public class EggSpeedupPanel : PopupDialog
 
     private void ShootRay(Vector2 position, float boostTime)
     {
-        Action OnReachAction = () => gameController.ActivateHeartsBoost(boostTime);
-        RayItem ray = Instantiate(rayPrefab, position, Quaternion.identity).GetComponent<RayItem>();
-        ray.Init(OnReachAction);
+        RayItem ray = Instantiate(rayPrefab, position, Quaternion.identity);
+        ray.Init(() => gameController.ActivateHeartsBoost(boostTime));
     }
 
     public void SetSpeedUpButtonsActive(bool active)

@@ -21,7 +21,7 @@ public class InteractionFishHead : Interaction {
 	/// </summary>
 	public override void OnInputDown()
 	{
-		GameObject bubble = (GameObject)Instantiate(bubblePrefab, transform); 
+		GameObject bubble = Instantiate(bubblePrefab, transform); 
 		bubble.transform.localScale = Vector3.one;
 		bubble.transform.localPosition = bubbleSpawnLocalPosition;
 		// Wires the pop back to this object so the splat particles and sound play here.

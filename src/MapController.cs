@@ -231,13 +231,8 @@ public class MapController : MonoBehaviour
             gameController.uiController.UpdateCurrencyCounters();
 
             // Logs one unlock event, with the room's display name as a parameter.
-            var facebookManager = Singleton<FacebookManager>.Instance;
-            var baseEvent = "fb_unlock_room";
-            var valueToSum = 1f;
-            var parameters = new Dictionary<string, object>();
-            parameters.Add("fb_room_name", roomInfo.humanReadableName);
-
-            facebookManager.Log(baseEvent, valueToSum, parameters);
+            Singleton<FacebookManager>.Instance.Log("fb_unlock_room", 1f,
+                new Dictionary<string, object>() { { "fb_room_name", roomInfo.humanReadableName } });
         }
     }
 

@@ -64,7 +64,6 @@ public class ShopPanel : PopupDialog
 
         loadingDialog.Hide();
 
-        ProductKey[] productKeys = new ProductKey[] { ProductKey.FEET_5, ProductKey.FEET_15, ProductKey.FEET_50, ProductKey.FEET_125 };
         for (int i = 0; i < storeButtons.Length; i++)
         {
             // Copied into a local so each listener captures its own button's key, not the loop

@@ -42,7 +42,6 @@ public class WeaponsPanel : PopupDialog
 	{
 		gameController = Singleton<GameController>.Instance;
 
-		int count = 0;
 		listItems = new List<WeaponListItem>();
 		groupsTransforms = new List<RectTransform>();
 		for (int roomNumber = 0; roomNumber < gameController.roomInfoManager.GetRoomsCount(); roomNumber++)
