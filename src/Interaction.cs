@@ -5,7 +5,7 @@ public abstract class Interaction : MonoBehaviour {
 	protected bool pEnabled = true;
 
 	/// <summary>
-	/// Only stores pEnabled; the subclasses shown never read it.
+	/// Only stores pEnabled; a subclass reads it to ignore contacts while disabled.
 	/// </summary>
 	public void SetEnabled(bool enabled)
 	{

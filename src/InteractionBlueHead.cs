@@ -46,7 +46,7 @@ public class InteractionBlueHead : Interaction
         // This bob ping-pongs once, up and back. The oncomplete callback stops it and clears the
         // moving flag when the head is back at rest.
         iTween.MoveTo(blueHeadSpriteGO, iTween.Hash("position", defaultPosition + moveDelta, "looptype", iTween.LoopType.pingPong,
-                                                    "time", 0.2f, "easetype", iTween.EaseType.linear,
+                                                    "time", moveTime, "easetype", iTween.EaseType.linear,
                                                     "oncompletetarget", gameObject, "oncomplete", "FinishedMovingAnimation",
                                                     "islocal", true, "space", Space.Self));
         moving = true;
